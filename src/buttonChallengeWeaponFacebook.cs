@@ -1,0 +1,27 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Facebook.Unity;
+
+public class buttonChallengeWeaponFacebook : MonoBehaviour {
+  public PopupWeapon popupWeapon;
+  
+  void OnMouseUpAsButton() {
+
+    // Any non-null login result, including a cancelled one, goes on to the challenge.
+    if (!FB.IsLoggedIn) {
+      FB.LogInWithReadPermissions(new List<string>(){"email"}, loginCallBack);
+    } else {
+      this.challengeToFacebook();
+    }
+  }
+
+  private void loginCallBack(ILoginResult result) {
+    if (result != null) {
+      this.challengeToFacebook();
+    }
+  }
+  
+  private void challengeToFacebook() {
+    Camera.main.GetComponent<Game>().challengeWeaponFacebook(this.popupWeapon.weaponName.text, this.popupWeapon.priceValue.getValue());
+  }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using Facebook.Unity;
+using System.Collections.Generic;
+
+public class buttonFeedScoreToFacebook : MonoBehaviour {
+  void OnMouseUpAsButton() {
+    // Any non-null login result, even a cancelled one, goes on to post the score.
+    if (!FB.IsLoggedIn) {
+      FB.LogInWithReadPermissions(new List<string>(){"email"}, loginCallBack);
+    } else {
+      this.feedToFacebook();
+    }
+  }
+  
+  private void feedToFacebook() {
+    Game game = Camera.main.GetComponent<Game>();
+    int score = game.getScore();
+    int tournamentNumber = game.session.getId();
+    
+    string text = LanguageManager.Instance.getString("feed_score");
+    
+    // In the "feed_score" text, "@" is replaced by the tournament id and "£" by the score.
+    text = text.Replace("@", tournamentNumber+"");
+    text = text.Replace("£", score+"");
+    
+    game.feedToFacebook(text);
+  }
+  
+  private void loginCallBack(ILoginResult result) {
+    if (result != null) {
+      this.feedToFacebook();
+    }
+  }
+}
