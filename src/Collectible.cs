@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 ///   Is the class that represents the collectible element.

@@ -16,6 +16,25 @@ using UnityEngine;
 /// </summary>
 public class Element : MonoBehaviour
 {
+    /// <summary>
+    ///   Item ids: minerals 0-5, molds 6-9, stones 10-17, gems 18-23, boosters 24-35, stones 36-37,
+    ///   skill gem fragment 38, collectibles 42-47, box 48, then the board-only pieces.
+    /// </summary>
+    public enum Item
+    {
+        CORAIL_A = 0, CORAIL_B = 1, CORAIL_C = 2, CORAIL_D = 3, CORAIL_E = 4, CORAIL_F = 5,
+        MOLD_YELLOW = 6, MOLD_RED = 7, MOLD_PINK = 8, MOLD_GREEN = 9,
+        ROCK_A = 10, ROCK_B = 11, ROCK_C = 12, ROCK_D = 13, ROCK_E = 14, ROCK_F = 15, ROCK_G = 16, FLOWER = 17,
+        GEM_A = 18, GEM_B = 19, GEM_C = 20, GEM_D = 21, GEM_E = 22, GEM_F = 23,
+        INVENTORY = 24, TORNADO = 25, BIG_WAVE = 26, CUTTING = 27, ADDRESS = 28, SKILL = 29,
+        DRILL = 30, IMPACTOR = 31, TIMER = 32, TRANSFORMATION = 33, QUIZZ_YES = 34, QUIZZ_NO = 35,
+        MERGE = 36, COLOR_BOMB = 37,
+        FRAGMENT_GEM = 38,
+        SHELL = 42, FLOWER_COLLECT = 43, SEAWEED = 44, BONE = 45, PACIFIER = 46, COIN = 47,
+        BOX_LEVEL_UP = 48,
+        SAUSAGE = 101, WATER_DROP = 102
+    }
+
     protected short nature        = 0;    // Nature of the element
     protected short mItemId       = 0;    // Unique id that describes a class
     protected short mMagic        = 0;    // Magic power of the element

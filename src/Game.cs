@@ -163,6 +163,8 @@ public class Game : MonoBehaviour
 
         // Village at begin
         village.init(session);
+        isLoaded = true;
+        startVillage();
     }
 
     public void startVillage(float pDelay = 0f)
@@ -903,7 +905,7 @@ public class Game : MonoBehaviour
         return popup;
     }
 
-    public PopupTutoEvent displayPopupTutoEvent(string pTitle, string pDescription, Sprite pSprite)
+    public PopupTutoEvent displayPopupTutoEvent(string pTitle, string pDescription, Sprite pSprite = null)
     {
         PopupTutoEvent popup = Instantiate(popupTutoEventPrefab, new Vector3(UnityEngine.Camera.main.transform.position.x,
                    UnityEngine.Camera.main.transform.position.y, -5f), Quaternion.identity) as PopupTutoEvent;

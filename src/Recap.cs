@@ -141,7 +141,7 @@ public class Recap : MonoBehaviour
                  }
                  else
                  {
-                     game.displayPopupRewardChest(Constants.CHEST_TYPE.NORMAL, LanguageManager.Instance.getString("gift_by_hero"), pNpcHappierIndex);
+                     game.displayPopupRewardChest(Constants.CHEST_TYPE.COMMON, LanguageManager.Instance.getString("gift_by_hero"), pNpcHappierIndex);
                  }
              }
          }
@@ -150,7 +150,7 @@ public class Recap : MonoBehaviour
          // Losing to boss 22 still gives a normal chest, even when the game is over.
          if (game.gameIsOver() && game.session.getBossId() == 22)
          {
-             game.displayPopupRewardChest(Constants.CHEST_TYPE.NORMAL, LanguageManager.Instance.getString("netherion_lose"), 22);
+             game.displayPopupRewardChest(Constants.CHEST_TYPE.COMMON, LanguageManager.Instance.getString("netherion_lose"), 22);
          }
 
          displayNextButton();

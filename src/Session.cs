@@ -551,7 +551,7 @@ public class Session : MonoBehaviour
         this.updateColorBackgroundDirect();
 	}
 
-	public void		updateTurn(int pTurnToAdd)
+	public void		updateTurn(int pTurnToAdd = 1)
 	{
 		// The day/night check runs before turns are decremented, so visitors are recoloured before
 		// any of them leave this turn.

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Large message prefab kept by Game (bigMessagePrefab); no script calls into it.
+/// </summary>
+public class BigMessage : MonoBehaviour {
+}

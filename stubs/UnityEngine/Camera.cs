@@ -1,0 +1,84 @@
+// Stands in for the Unity engine's Camera (orthographic; main is the live camera tagged MainCamera), Screen
+// (640 x 1136), Time (simulated, see Engine) and Input (set by the Player: mouse position and buttons, keys).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public float orthographicSize { get; set; } = 8.75f;
+		public bool orthographic { get; set; } = true;
+		public Color backgroundColor { get; set; }
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in Engine.cameras)
+					if (!c.destroyed && c.on && c.go.tag == "MainCamera" && c.go.IsLive && c.go.activeInHierarchy) return c;
+				return null;
+			}
+		}
+
+		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
+
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 w)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((w.x - c.x) / UnitsPerPixel + Screen.width / 2f, (w.y - c.y) / UnitsPerPixel + Screen.height / 2f, w.z - c.z);
+		}
+
+		// Half the width and height of what the camera shows, in world units.
+		internal Vector2 HalfView { get { return new Vector2(orthographicSize * Screen.width / Screen.height, orthographicSize); } }
+	}
+
+	public static class Screen
+	{
+		public static int width { get { return 640; } }
+		public static int height { get { return 1136; } }
+	}
+
+	public static class Time
+	{
+		public static float time { get { return (float)Engine.now; } }
+		public static float deltaTime { get; internal set; } = Engine.FrameTime;
+		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
+		public static float timeScale { get; set; } = 1f;
+	}
+
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static bool button, buttonDown, buttonUp;
+
+		public static Vector3 mousePosition { get; internal set; }
+
+		public static bool GetKey(KeyCode key) { return held.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+		public static bool GetMouseButton(int index) { return index == 0 && button; }
+		public static bool GetMouseButtonDown(int index) { return index == 0 && buttonDown; }
+		public static bool GetMouseButtonUp(int index) { return index == 0 && buttonUp; }
+
+		internal static void Key(KeyCode key, bool pressed)
+		{
+			if (pressed) { held.Add(key); down.Add(key); }
+			else { held.Remove(key); up.Add(key); }
+		}
+
+		internal static void Button(bool pressed)
+		{
+			button = pressed;
+			if (pressed) buttonDown = true; else buttonUp = true;
+		}
+
+		// Down and up last one frame.
+		internal static void EndFrame() { down.Clear(); up.Clear(); buttonDown = buttonUp = false; }
+	}
+}
