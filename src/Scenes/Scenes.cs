@@ -43,7 +43,6 @@ public static class Scenes
 
 		// Used live: Game.displayTextMessage moves this very object in front of the camera.
 		game.textMessagePrefab = part<TextMessage>(null, "textMessage");
-		game.isLoaded = true;
 		// Set at run time (board from the game view, currentPopup while a popup shows); the
 		// adventurer bubble is unused.
 		Placeholders.KeepEmpty(game, "board", "currentPopup", "popupBubbleAdventurer");

@@ -27,8 +27,18 @@ namespace UnityEngine
 		// "A/B/C" matches an object named C under B under A (a leading "/" anchors A at a root); a plain name matches
 		// that name. Live objects only: the active ones first, then those with an enabled collider, then the one
 		// nearest the camera centre.
+		// Clones that share a path are told apart by "#k", their order of creation among the active ones ("slot(Clone)#14").
 		public static GameObject Find(string nameOrPath)
 		{
+			int hash = nameOrPath.LastIndexOf('#'), k;
+			if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), out k))
+			{
+				string path = nameOrPath.Substring(0, hash);
+				List<GameObject> same = Alike("/" + path.TrimStart('/'));
+				if (same.Count == 0) same = Alike(path);
+				if (k < 0 || k >= same.Count) throw new ArgumentException("no object named \"" + nameOrPath + "\"");
+				return same[k];
+			}
 			string[] names = nameOrPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 			if (names.Length == 0) throw new ArgumentException("no object named \"" + nameOrPath + "\"");
 			bool rooted = nameOrPath.StartsWith("/");
@@ -46,6 +56,12 @@ namespace UnityEngine
 			}
 			if ((object)best == null) throw new ArgumentException("no object named \"" + nameOrPath + "\"");
 			return best;
+		}
+
+		static List<GameObject> Alike(string nameOrPath)
+		{
+			string[] names = nameOrPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			return Engine.objects.Where(g => g.IsLive && g.activeInHierarchy && Matches(g, names, nameOrPath.StartsWith("/"))).ToList();
 		}
 
 		static bool Matches(GameObject g, string[] names, bool rooted)
@@ -187,7 +203,8 @@ namespace UnityEngine
 		{
 			string p = g.objName;
 			for (Transform t = g.t.parentT; (object)t != null; t = t.parentT) p = t.go.objName + "/" + p;
-			return p;
+			List<GameObject> same = Alike("/" + p);
+			return same.Count > 1 ? p + "#" + same.IndexOf(g) : p;
 		}
 
 		static string Num(float f)
