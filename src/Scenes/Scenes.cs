@@ -117,7 +117,8 @@ public static class Scenes
 		{
 			GameObject npc = GameObject.CreatePrefab("npc" + id);
 			npc.AddComponent<SpriteRenderer>();
-			npc.AddComponent<BoxCollider2D>();
+			// A customer stands taller than a slot: a weapon dropped on him is held 0.7 above the pointer.
+			npc.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 2.4f);
 			npc.AddComponent<Animator>();
 			if (id == 20)
 			{
@@ -153,7 +154,7 @@ public static class Scenes
 		NpcTinySpecial thief = village.thief = button<NpcTinySpecial>(v, "thief", -3.5f, -2.5f);
 		thief.myType = Constants.NPC_VILLAGE_SPECIAL.THIEF;
 		PopupNpcSpecials offer = template<PopupNpcSpecials>("popupThief");
-		ThiefChoose choose = part<ThiefChoose>(offer.transform, "thiefChoose");
+		ThiefChoose choose = offer.thiefChoose = part<ThiefChoose>(offer.transform, "thiefChoose");
 		for (int i = 0; i < 3; i++)
 		{
 			button<buttonThiefChoose>(choose.transform, "btDeal" + i, -2f + 2f * i, -1f).myType = i;
@@ -266,9 +267,18 @@ public static class Scenes
 		return inv;
 	}
 
+	// A customer's order bubble, with "No thanks" to send him away.
+	private static PopupBubble bubble(string name)
+	{
+		PopupBubble bubble = template<PopupBubble>(name);
+		button<buttonNoThanks>(bubble.transform, "btNoThanks", 0f, -1.5f).popup = bubble;
+		return bubble;
+	}
+
 	private static void popups(Game game)
 	{
-		game.popupBubbleGuard = template<PopupBubble>("popupBubbleGuard");
+		game.popupBubbleWeaponnPrefab = bubble("popupBubbleWeapon");
+		game.popupBubbleGuard = bubble("popupBubbleGuard");
 		PopupGoldAndGem gold = template<PopupGoldAndGem>("popupGold");
 		closeButton(gold.transform);
 		game.popupGold = gold;
