@@ -195,8 +195,8 @@ public class Inventory : MonoBehaviour
     public void saveInventoryAndShop()
     {
         int length = 48;
-        // The weapon and shopItem arrays are only written for filled indexes, so their contents
-        // depend on SimpleJSON's handling of sparse array writes.
+        // The weapon array is only written for filled indexes, so its contents depend on
+        // SimpleJSON's handling of sparse array writes; an empty shop slot gets an empty entry.
         var jsonObject = JSON.Parse("{}");
 
         for (int i = 0; i < length; i++)
@@ -231,6 +231,11 @@ public class Inventory : MonoBehaviour
                 jsonObject["shopItem"][i]["qte"].AsInt = slotsMerchant[i].getQte();
                 jsonObject["shopItem"][i]["price"].AsInt = slotsMerchant[i].getPrice();
                 jsonObject["shopItem"][i]["promo"].AsBool = slotsMerchant[i].isPromo();
+            }
+            else
+            {
+                // An empty slot keeps its index, so the next items are not written in its place.
+                jsonObject["shopItem"][i] = JSON.Parse("{}");
             }
         }
 

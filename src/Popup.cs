@@ -9,6 +9,9 @@ using UnityEngine;
 public class Popup : MonoBehaviour {
 
 	private const float CLOSE_TIME = 0.3f;
+	// Kept a little longer than it shrinks: a button of the popup may still act from it (the
+	// gem shop that buttonKorekBuyChest opens 0.4 s after closing its offer).
+	private const float DESTROY_DELAY = 0.5f;
 
 	public float width;
 	public float height;
@@ -29,6 +32,6 @@ public class Popup : MonoBehaviour {
 
 		iTween.Stop(gameObject);
 		iTween.ScaleTo(gameObject, iTween.Hash("x", 0f, "y", 0f, "time", CLOSE_TIME, "easeType", "easeInBack"));
-		Destroy(gameObject, CLOSE_TIME);
+		Destroy(gameObject, DESTROY_DELAY);
 	}
 }

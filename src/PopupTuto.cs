@@ -10,9 +10,10 @@ public class PopupTuto : MonoBehaviour {
 
 	private const float READING_TIME = 4f;
 
-	// Steps that nothing else moves on: intro, explanations and day openings. Steps ended by a
-	// customer leaving (Constants.TUTO_STATE.HERO_1, HERO_2, ADVENTURER_1) are left out below.
-	private static readonly int[] EXPLANATION_STEPS = { 0, 2, 9, 12, 13, 14, 15, 19, 20 };
+	// Steps that nothing else moves on: intro, explanations and day openings. The steps a customer
+	// leaving ends (Constants.TUTO_STATE.HERO_1, HERO_2, ADVENTURER_1: 10, 11, 14) are not here:
+	// step 14 waits for the squire to be served (Npc.leave), and 15 is the text read after it.
+	private static readonly int[] EXPLANATION_STEPS = { 0, 2, 9, 12, 13, 15, 19, 20 };
 
 	public TextMesh description;
 
@@ -40,9 +41,6 @@ public class PopupTuto : MonoBehaviour {
 	}
 
 	private static bool isExplanationStep(int pState) {
-		if (pState == Constants.TUTO_STATE.HERO_1 || pState == Constants.TUTO_STATE.HERO_2 || pState == Constants.TUTO_STATE.ADVENTURER_1) {
-			return false;
-		}
 		for (int i = 0; i < EXPLANATION_STEPS.Length; i++) {
 			if (EXPLANATION_STEPS[i] == pState) {
 				return true;

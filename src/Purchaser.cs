@@ -53,6 +53,11 @@ public class Purchaser
 	{
 		StoreStandIn.Buy(pProductId, onPurchased, (string productId, string reason) => {
 			Debug.Log("Purchaser: " + productId + " not bought (" + reason + ")");
+			// The player is told; nothing is granted.
+			if (Game.Instance != null)
+			{
+				Game.Instance.displayTextMessage(LanguageManager.Instance.getString("purchase_failed"));
+			}
 		});
 	}
 

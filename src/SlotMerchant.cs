@@ -27,12 +27,14 @@ public class SlotMerchant : MonoBehaviour {
 
     // Use this for initialization
     void Awake () {
-        this.transform.setDisplay(false);
-        defaultPriceColor = price.color;
+        // Slot 0 is part of the Inventory, which may fill it from the save before it wakes.
+        if (element == null) { this.transform.setDisplay(false); defaultPriceColor = price.color; }
     }
 
     public void addElement(Transform pElement, int pPrice, int pQte, bool pPromo)
     {
+        // Filled before Awake (slot 0 from the save): the price keeps its own colour.
+        if (defaultPriceColor.a == 0f) { defaultPriceColor = price.color; }
         // Replaces any previous item by destroying its GameObject first.
         if (element != null)
         {
@@ -159,7 +161,9 @@ public class SlotMerchant : MonoBehaviour {
         if (element != null)
         {
             Destroy(element.gameObject);
-            // The element reference is kept after destruction, so isEmpty stays false.
+            // Forgotten at once: Destroy waits for the end of the frame, and a save in the same frame
+            // (a new day's stock) would keep yesterday's item.
+            element = null;
             this.transform.setDisplay(false);
         }
 	}

@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Each test starts from empty PlayerPrefs and a freshly loaded splash scene, which opens GameScene, as the
-/// start command does. The static Blacksmith survives between tests: it is put back to a new game through
-/// its own initSave before GameScene's Game starts.
+/// start command does. The static Blacksmith and BetManager survive between tests: they are put back to a new
+/// game through their own initSave and reinitBet before GameScene's Game starts.
 /// </summary>
 public abstract class GameTest
 {
@@ -20,6 +20,7 @@ public abstract class GameTest
 		Application.LoadLevel(0);
 		Player.Step();                  // the splash reads the save and opens GameScene
 		Blacksmith.Instance.initSave();
+		BetManager.Instance.reinitBet();
 	}
 
 	protected static Game game { get { return Game.Instance; } }

@@ -43,6 +43,10 @@ public static class Scenes
 
 		// Used live: Game.displayTextMessage moves this very object in front of the camera.
 		game.textMessagePrefab = part<TextMessage>(null, "textMessage");
+		// Shown for a moment after each upload to the cloud; its text stands for the picture.
+		game.saveInTheCloudIcon = part<SpriteRenderer>(cam.transform, "saveInTheCloudIcon");
+		game.saveInTheCloudIcon.gameObject.AddComponent<TextMesh>().text = "Saved in the cloud";
+		game.saveInTheCloudIcon.gameObject.SetActive(false);
 		// Set at run time (board from the game view, currentPopup while a popup shows); the
 		// adventurer bubble is unused.
 		Placeholders.KeepEmpty(game, "board", "currentPopup", "popupBubbleAdventurer");
@@ -54,6 +58,9 @@ public static class Scenes
 
 		GameView view = template<GameView>("gameView", 0f, 0f);
 		view.board = board(view.transform, false);
+		// The sky above the board: customers stand 1.9 below its origin (Session.createNpc), at
+		// y 5.5 as in the tournament, clear of the slots and the gun.
+		view.bgTop = part<GameViewBackground>(view.transform, "bgTop", 0f, 7.4f);
 		game.gameViewPrefab = view;
 		game.inventoryPrefab = inventory();
 		popups(game);
@@ -76,12 +83,13 @@ public static class Scenes
 		screens.academyPrefab = academy();
 		screens.bankView = template<Bank>("bank", VILLAGE_X, STOP_Y);
 		button<buttonGameBack>(screens.bankView.transform, "btBack", 0f, 0f);
+		button<ButtonBuyPremium>(screens.bankView.transform, "btNoAds", 3f, 3f);
 		screens.fullAdView = template<FullAdView>("fullAdView", VILLAGE_X, END_Y);
 		button<ButtonFullAdsNext>(screens.fullAdView.transform, "btNext", 0f, -6f);
 		screens.tournamentView = tournament();
 		screens.optionsPrefab = options().transform;
-		screens.victoryPrefab = endScreen("victory");
-		screens.gameoverPrefab = endScreen("gameover");
+		screens.victoryPrefab = endScreen("victory", "Victory! Day 50 reached.");
+		screens.gameoverPrefab = endScreen("gameover", "Game over");
 		GameOverTournamentScreen gameOver = template<GameOverTournamentScreen>("gameoverTournament", VILLAGE_X, END_Y);
 		gameOver.pennants = new SpriteRenderer[5];
 		for (int i = 0; i < 5; i++)
@@ -130,7 +138,10 @@ public static class Scenes
 			}
 			Npc hero = npc.AddComponent<Npc>();
 			hero.isHero = id >= 2 && id <= 22;
-			hero.isBoss = hero.isHero && Constants.isABoss(id);
+			// The dragon (20) is the day's boss for the session (Constants.isABoss), but his prefab
+			// waits like a hero: Npc.decrementTurn breathes fire only on a running countdown, every
+			// 20 turns, and a flagged boss has none.
+			hero.isBoss = hero.isHero && Constants.isABoss(id) && id != 20;
 			hero.isAdventurer = id == 23;
 			session.npcPrefabs[id] = hero;
 		}
@@ -149,6 +160,11 @@ public static class Scenes
 		villageButton(village.bottomButtons, "btStats", "stats", -2.4f, 1.5f);
 		villageButton(village.bottomButtons, "btBank", "bank", 2.4f, 1.5f);
 		button<buttonOptions>(village.bottomButtons, "btOptions", -4f, 0f);
+		button<buttonShowAchievements>(village.bottomButtons, "btAchievements", 4f, 0f);
+		button<buttonAddGold>(v, "btAddGold", 4f, 5.2f);
+		// Google Play: sign in (until signed in), then take in the cloud copy.
+		button<buttonGooglePlay>(v, "btGooglePlay", -4f, 6.5f);
+		button<buttonGoogleSave>(v, "btGoogleSave", -4f, 5.2f);
 
 		// The thief's offer: one button per deal, accepted with the offer's btValidate.
 		NpcTinySpecial thief = village.thief = button<NpcTinySpecial>(v, "thief", -3.5f, -2.5f);
@@ -281,6 +297,8 @@ public static class Scenes
 		game.popupBubbleGuard = bubble("popupBubbleGuard");
 		PopupGoldAndGem gold = template<PopupGoldAndGem>("popupGold");
 		closeButton(gold.transform);
+		ButtonShareFacebook share = button<ButtonShareFacebook>(gold.transform, "btShareFacebook", 0f, -3.5f);
+		share.check = checkMark(share.transform);
 		game.popupGold = gold;
 		PopupBet bet = template<PopupBet>("popupBet");
 		closeButton(bet.transform);
@@ -305,6 +323,12 @@ public static class Scenes
 		PopupWeapon weapon = template<PopupWeapon>("popupWeapon");
 		Placeholders.KeepEmpty(weapon, "weapon", "weaponShadow");
 		button<buttonClosePopupWeapon>(weapon.transform, "btClose", 2.5f, 3.5f);
+		// The screenshot of the weapon is the popup's size.
+		Popup weaponFrame = weapon.gameObject.AddComponent<Popup>();
+		weaponFrame.width = 6f;
+		weaponFrame.height = 8f;
+		button<buttonScreenFacebook>(weapon.transform, "btScreenFacebook", -1.5f, -3.5f);
+		button<buttonChallengeWeaponFacebook>(weapon.transform, "btChallengeFacebook", 1.5f, -3.5f);
 		game.popupWeaponPrefab = weapon;
 
 		PopupItem item = template<PopupItem>("popupItem");
@@ -336,6 +360,16 @@ public static class Scenes
 		reward.buttonOk = button<Button>(reward.transform, "btOk", 0f, -3f);
 		reward.buttonOk.gameObject.AddComponent<buttonClosePopup>();
 		game.popupRewardPrefab = reward;
+
+		Popup googlePlay = template<Popup>("popupGooglePlay");
+		part<TextMesh>(googlePlay.transform, "title", 0f, 2f).text = "Sign in to Google Play to keep your forge in the cloud";
+		button<buttonGoogleOk>(googlePlay.transform, "btOk", 0f, -2f);
+		closeButton(googlePlay.transform);
+		game.popupGooglePlayPrefab = googlePlay;
+		Popup synchroDone = template<Popup>("popupGoogleSynchroDone");
+		part<TextMesh>(synchroDone.transform, "title", 0f, 2f).text = "Your forge was brought back from the cloud. Start the game again.";
+		button<buttonGoogleSynchroDone>(synchroDone.transform, "btOk", 0f, -2f);
+		game.popupGoogleSynchroDonePrefab = synchroDone;
 	}
 
 	// The league chooser: one button per league (league = index), the participate buttons.
@@ -371,6 +405,10 @@ public static class Scenes
 		recap.firstNpcRecapView = part<NpcRecapView>(recap.transform, "npcRecap", -2f, 3f);
 		recap.firstNpcRecapView.gameObject.SetActive(false);
 		recap.btRecapNext = button<buttonRecapNext>(recap.transform, "btNext", 0f, -6f);
+		// Shown by the recap when the day's score is a new record.
+		recap.newHighscore = part<TextMesh>(recap.transform, "newHighscore", 0f, -4.5f);
+		recap.newHighscore.text = "New high score!";
+		button<buttonFeedScoreToFacebook>(recap.transform, "btFeedFacebook", 3f, -6f);
 		Placeholders.KeepEmpty(recap.btRecapNext, "recapAdventurer");
 		return recap;
 	}
@@ -385,7 +423,25 @@ public static class Scenes
 		heroes.buttonNavPrec.direction = -1;
 		heroes.buttonNavNext = button<buttonStatPagination>(heroes.transform, "btNext", 3.5f, 0f);
 		heroes.buttonNavNext.direction = 1;
-		stats.menu = new Transform[] { go("general", t).transform, heroes.transform, part<LegendaryWeapons>(t, "legendary").transform };
+		// The counters and the league pennants belong to the general tab: they hide with it (the
+		// player's gold stays over every tab).
+		Transform general = go("general", t).transform;
+		stats.weaponsForged = part<TextMesh>(general, "weaponsForged");
+		stats.heroHappy = part<TextMesh>(general, "heroHappy");
+		stats.mineralTotal = part<TextMesh>(general, "mineralTotal");
+		stats.gemTotal = part<TextMesh>(general, "gemTotal");
+		stats.saussagesTotal = part<TextMesh>(general, "saussagesTotal");
+		stats.questTotal = part<TextMesh>(general, "questTotal");
+		stats.adventurerQuestTotal = part<TextMesh>(general, "adventurerQuestTotal");
+		stats.netheriumBonus = part<TextMesh>(general, "netheriumBonus");
+		stats.collectSell = part<TextMesh>(general, "collectSell");
+		stats.betWon = part<TextMesh>(general, "betWon");
+		stats.highscore = part<TextMesh>(general, "highscore");
+		stats.maxSessionReached = part<TextMesh>(general, "maxSessionReached");
+		stats.catalogPercentage = part<TextMesh>(general, "catalogPercentage");
+		stats.goldForBestWeapons = part<IncrementalText>(general, "goldForBestWeapons");
+		part<TournamentPennant>(general, "pennants", 0f, -5f);
+		stats.menu = new Transform[] { general, heroes.transform, part<LegendaryWeapons>(t, "legendary").transform };
 		string[] tabs = { "tabGeneral", "tabHeroes", "tabLegendary" };
 		stats.buttonTab = new buttonStatTabs[3];
 		for (int i = 0; i < 3; i++)
@@ -414,6 +470,7 @@ public static class Scenes
 		closeButton(korek.transform);
 		academy.popupKorekPrefab = korek;
 		button<buttonGameBack>(academy.transform, "btBack", 0f, 0f);
+		button<buttonAddGem>(academy.transform, "btAddGem", 3.5f, 0f);
 		return academy;
 	}
 
@@ -430,6 +487,9 @@ public static class Scenes
 		tournament.gameView = go("tournamentHud", t);
 		tournament.buttonClearWeapon = button<Button>(tournament.gameView.transform, "btClearWeapon", 3.5f, -4f);
 		tournament.buttonClearWeapon.gameObject.AddComponent<buttonClearWeapon>();
+		// The hero's bonus fades in when he pays, then out: it starts unseen.
+		tournament.bonusNpcMessage = part<IncrementalText>(t, "bonusNpcMessage");
+		tournament.bonusNpcMessage.GetComponent<TextMesh>().color = new Color(1f, 1f, 1f, 0f);
 
 		TournamentSelectNpcView select = part<TournamentSelectNpcView>(t, "selectNpcView");
 		tournament.selectNpcView = select.gameObject;
@@ -456,6 +516,7 @@ public static class Scenes
 			if (i < 4)
 			{
 				boxes[i] = b.gameObject.AddComponent<ButtonCheckBox>();
+				boxes[i].checkMark = checkMark(b.transform);
 			}
 		}
 		options.musicButton = boxes[0];
@@ -463,18 +524,22 @@ public static class Scenes
 		options.batteryButton = boxes[2];
 		options.cloudsaveButton = boxes[3];
 		options.creditPopup = template<Popup>("popupCredits");
+		part<TextMesh>(options.creditPopup.transform, "title", 0f, 2f).text = "Credits";
 		closeButton(options.creditPopup.transform);
 		options.restartGamePopup = template<Popup>("popupRestartGame");
+		part<TextMesh>(options.restartGamePopup.transform, "title", 0f, 2f).text = "Start a new run? Gold, gems and skills stay.";
 		button<buttonRestartSession>(options.restartGamePopup.transform, "btRestart", 0f, -1.5f);
 		closeButton(options.restartGamePopup.transform);
 		button<buttonGameBack>(t, "btBack", 0f, 0f);
 		return options;
 	}
 
-	private static Transform endScreen(string name)
+	// The end screens: their title, and the button that plays on or restarts.
+	private static Transform endScreen(string name, string title)
 	{
 		GameObject screen = GameObject.CreatePrefab(name);
 		screen.transform.position = new Vector3(VILLAGE_X, END_Y, 0f);
+		part<TextMesh>(screen.transform, "title", 0f, 3f).text = title;
 		button<buttonVictoryBack>(screen.transform, "btContinue", 0f, -6f);
 		return screen.transform;
 	}
@@ -517,6 +582,14 @@ public static class Scenes
 			g.AddComponent<BoxCollider2D>();
 		}
 		return g.AddComponent<T>();
+	}
+
+	// A check mark; its text stands for the picture, so the player's screen shows it while it is on.
+	private static SpriteRenderer checkMark(Transform parent)
+	{
+		SpriteRenderer mark = part<SpriteRenderer>(parent, "checkMark", 0.6f, 0f);
+		mark.gameObject.AddComponent<TextMesh>().text = "[x]";
+		return mark;
 	}
 
 	private static void closeButton(Transform popup)

@@ -12,7 +12,7 @@ namespace UnityEngine
 	public static class Player
 	{
 		const float Settle = 0.5f;
-		const int DragFrames = 10;
+		const int DragFrames = 10, DragRest = 6;
 
 		public static bool HasQuit { get { return Engine.quit; } }
 
@@ -80,21 +80,53 @@ namespace UnityEngine
 			Release(g);
 		}
 
-		public static void Drag(string nameOrPath, string targetNameOrPath) { DragTo(nameOrPath, Find(targetNameOrPath).t.position); }
-		public static void Drag(string nameOrPath, float x, float y) { DragTo(nameOrPath, new Vector3(x, y, 0f)); }
+		// Onto an object: as a player watching the piece, not the finger, the piece that the game holds off the pointer
+		// (a weapon or a mould lifted above the finger) is brought onto the target.
+		public static void Drag(string nameOrPath, string targetNameOrPath) { DragTo(nameOrPath, Find(targetNameOrPath).t.position, true); }
+		// To a world point: the pointer goes there.
+		public static void Drag(string nameOrPath, float x, float y) { DragTo(nameOrPath, new Vector3(x, y, 0f), false); }
 
-		// OnMouseDown, then OnMouseDrag each frame while the pointer moves to the target, then the release.
-		static void DragTo(string nameOrPath, Vector3 target)
+		// OnMouseDown, then OnMouseDrag each frame while the pointer moves to the target and rests there, then the release.
+		static void DragTo(string nameOrPath, Vector3 target, bool aimPiece)
 		{
 			GameObject g = Pressable(nameOrPath);
-			Vector3 from = ScreenPoint(g.t.position), to = ScreenPoint(target);
+			Vector3 from = ScreenPoint(g.t.position);
+			Vector3 lift = Vector3.zero;
 			Press(g, from);
-			for (int k = 1; k <= DragFrames; k++)
+			// The pointer moves there, then rests on it a few frames before the release, as a finger does (the game
+			// looks for the slot under a held piece only every few frames).
+			for (int k = 1; k <= DragFrames + DragRest; k++)
 			{
-				Vector3 p = Vector3.Lerp(from, to, k / (float)DragFrames);
+				Vector3 p = Vector3.Lerp(from, ScreenPoint(target - lift), Math.Min(k, DragFrames) / (float)DragFrames);
+				Dictionary<Transform, Vector3> before = aimPiece ? Subtree(g.t).ToDictionary(t => t, t => t.position) : null;
 				Engine.Step(() => { Input.mousePosition = p; Send(g, "OnMouseDrag"); });
+				if (aimPiece) lift = Lift(before, p) ?? lift;
 			}
 			Release(g);
+		}
+
+		static IEnumerable<Transform> Subtree(Transform t)
+		{
+			yield return t;
+			foreach (Transform c in t.children.ToArray())
+				foreach (Transform d in Subtree(c)) yield return d;
+		}
+
+		// The offset of the piece that followed the pointer this frame: one that moved and now stands at the
+		// pointer's x, within a unit above or below it.
+		static Vector3? Lift(Dictionary<Transform, Vector3> before, Vector3 screen)
+		{
+			Camera cam = Camera.main;
+			if ((object)cam == null) return null;
+			Vector3 w = cam.ScreenToWorldPoint(screen);
+			foreach (KeyValuePair<Transform, Vector3> e in before)
+			{
+				if (!e.Key.go.IsLive) continue;
+				Vector3 now = e.Key.position;
+				if (now != e.Value && Math.Abs(now.x - w.x) < 1e-3f && Math.Abs(now.y - w.y) <= 1f)
+					return new Vector3(0f, now.y - w.y, 0f);
+			}
+			return null;
 		}
 
 		// OnMouseDown, OnMouseDrag every frame for `seconds`, then the release.
