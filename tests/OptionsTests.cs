@@ -66,7 +66,6 @@ public class OptionsTests : GameTest
 			}
 		}
 		Player.Wait(8f);
-		if (!shown("recap(Clone)/btNext")) File.AppendAllText("/tmp/options-diag.txt", "==== " + Time.timeScale + " " + game.session.getId() + "\n" + Player.Show());
 	}
 
 	// The start command in a process of its own, on this test's saved game; the log on stderr.

@@ -59,7 +59,7 @@ public class ShopTests : GameTest
 		int count = 0;
 		foreach (string line in Player.Show().Split('\n'))
 		{
-			if (line.StartsWith("click: " + INV + pPath)) count++;
+			if (System.Text.RegularExpressions.Regex.Replace(line, "#[0-9]+/", "/").StartsWith("click: " + INV + pPath)) count++;
 		}
 		return count;
 	}

@@ -64,12 +64,30 @@ namespace UnityEngine
 			return Engine.objects.Where(g => g.IsLive && g.activeInHierarchy && Matches(g, names, nameOrPath.StartsWith("/"))).ToList();
 		}
 
+		// A segment above the last may carry "#k": the k-th of the active siblings sharing its name, as PathOf writes it.
 		static bool Matches(GameObject g, string[] names, bool rooted)
 		{
 			Transform t = g.t;
 			for (int i = names.Length - 1; i >= 0; i--, t = t.parentT)
-				if ((object)t == null || t.go.objName != names[i]) return false;
+			{
+				if ((object)t == null) return false;
+				string name = names[i];
+				int hash = i < names.Length - 1 ? name.LastIndexOf('#') : -1, k;
+				if (hash > 0 && int.TryParse(name.Substring(hash + 1), out k))
+				{
+					if (t.go.objName != name.Substring(0, hash) || Twins(t.go).IndexOf(t.go) != k) return false;
+				}
+				else if (t.go.objName != name) return false;
+			}
 			return !rooted || (object)t == null;
+		}
+
+		// The live active objects of g's name under g's parent (or among the roots), in order.
+		static List<GameObject> Twins(GameObject g)
+		{
+			IEnumerable<GameObject> near = (object)g.t.parentT != null ? g.t.parentT.children.Select(c => c.go)
+				: Engine.objects.Where(o => (object)o.t.parentT == null);
+			return near.Where(o => o.IsLive && o.activeInHierarchy && o.objName == g.objName).ToList();
 		}
 
 		// OnMouseDown in one frame; OnMouseUpAsButton then OnMouseUp in the next.
@@ -197,10 +215,12 @@ namespace UnityEngine
 			internal Vector3? camera;
 			internal readonly List<KeyValuePair<string, string>> texts = new List<KeyValuePair<string, string>>();
 			internal readonly List<string> clicks = new List<string>();
+			internal readonly List<string> looks = new List<string>();
 		}
 
 		// Visible texts: active, renderer enabled, not transparent or scaled to nothing, within the camera's view.
-		// Clickable: active, an enabled collider under the object's position, an OnMouse* handler, in view.
+		// Clickable: active, an enabled collider under the object's position, an OnMouse* handler, in view; with the name
+		// of the sprite it shows, where it has one (a piece on the board shows which mineral or mould it is).
 		static View Look()
 		{
 			View v = new View();
@@ -224,17 +244,29 @@ namespace UnityEngine
 				}
 				if (g.components.Any(x => x is MonoBehaviour && Placeholders.HasMouseHandler(x.GetType()))
 					&& g.components.OfType<Collider2D>().Any(x => x.Hits(p)))
+				{
 					v.clicks.Add(PathOf(g));
+					SpriteRenderer sr = g.GetComponent<SpriteRenderer>();
+					if ((object)sr != null && sr.enabled && (object)sr.sprite != null && !string.IsNullOrEmpty(sr.sprite.name))
+						v.looks.Add(PathOf(g) + ": " + sr.sprite.name);
+				}
 			}
 			v.texts.Sort((a, b) => string.CompareOrdinal(a.Key, b.Key) != 0 ? string.CompareOrdinal(a.Key, b.Key) : string.CompareOrdinal(a.Value, b.Value));
 			v.clicks.Sort(string.CompareOrdinal);
+			v.looks.Sort(string.CompareOrdinal);
 			return v;
 		}
 
+		// Each parent that has twins carries its "#k" among them; the last name carries its "#k" among all the objects
+		// of the same path.
 		static string PathOf(GameObject g)
 		{
 			string p = g.objName;
-			for (Transform t = g.t.parentT; (object)t != null; t = t.parentT) p = t.go.objName + "/" + p;
+			for (Transform t = g.t.parentT; (object)t != null; t = t.parentT)
+			{
+				List<GameObject> twins = Twins(t.go);
+				p = t.go.objName + (twins.Count > 1 ? "#" + twins.IndexOf(t.go) : "") + "/" + p;
+			}
 			List<GameObject> same = Alike("/" + p);
 			return same.Count > 1 ? p + "#" + same.IndexOf(g) : p;
 		}
@@ -247,7 +279,8 @@ namespace UnityEngine
 
 		static string CameraLine(View v) { return v.camera.HasValue ? "screen: camera at (" + Num(v.camera.Value.x) + ", " + Num(v.camera.Value.y) + ")" : "screen: no camera"; }
 
-		// The camera position, every visible text as "path: text", and the clickable objects as "click: path".
+		// The camera position, every visible text as "path: text", the clickable objects as "click: path", and what the
+		// pictured ones show as "look: path: sprite".
 		public static string Show()
 		{
 			View v = Look();
@@ -255,6 +288,7 @@ namespace UnityEngine
 			b.Append(CameraLine(v)).Append('\n');
 			foreach (KeyValuePair<string, string> t in v.texts) b.Append(t.Key).Append(": ").Append(t.Value).Append('\n');
 			foreach (string c in v.clicks) b.Append("click: ").Append(c).Append('\n');
+			foreach (string l in v.looks) b.Append("look: ").Append(l).Append('\n');
 			return b.ToString();
 		}
 
