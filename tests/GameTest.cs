@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 
@@ -35,4 +36,25 @@ public abstract class GameTest
 	}
 
 	protected static string text(string path) { return Player.Find(path).GetComponent<TextMesh>().text; }
+
+	/// <summary>The start command in a process of its own on this test's saved game, then quit; what it printed and
+	/// logged. This test's PlayerPrefs are read back afterwards.</summary>
+	protected static string play(string commands)
+	{
+		PlayerPrefs.Save();
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Play.dll"))
+		{ RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+		info.Environment["PLAYERPREFS_DIR"] = PlayerPrefs.Folder;
+		info.Environment["UNITY_DEBUG_LOG"] = "1";
+		using (Process p = Process.Start(info))
+		{
+			p.StandardInput.Write(commands + "\nquit\n");
+			p.StandardInput.Close();
+			System.Threading.Tasks.Task<string> log = p.StandardError.ReadToEndAsync();
+			string output = p.StandardOutput.ReadToEnd() + log.Result;
+			p.WaitForExit();
+			PlayerPrefs.Folder = PlayerPrefs.Folder;
+			return output;
+		}
+	}
 }

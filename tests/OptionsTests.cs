@@ -68,26 +68,6 @@ public class OptionsTests : GameTest
 		Player.Wait(8f);
 	}
 
-	// The start command in a process of its own, on this test's saved game; the log on stderr.
-	static string start(string commands)
-	{
-		PlayerPrefs.Save();
-		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Play.dll"))
-		{ RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
-		info.Environment["PLAYERPREFS_DIR"] = PlayerPrefs.Folder;
-		info.Environment["UNITY_DEBUG_LOG"] = "1";
-		using (Process p = Process.Start(info))
-		{
-			p.StandardInput.Write(commands + "\nquit\n");
-			p.StandardInput.Close();
-			System.Threading.Tasks.Task<string> log = p.StandardError.ReadToEndAsync();
-			string output = p.StandardOutput.ReadToEnd() + log.Result;
-			p.WaitForExit();
-			PlayerPrefs.Folder = PlayerPrefs.Folder;   // read back what it saved
-			return output;
-		}
-	}
-
 	const string SignIn = "click btGooglePlay\nwait 1\nclick popupGooglePlay(Clone)/btOk\nwait 4\n";
 
 	// ------------------------------------------------------------------ options (I1 to I6)
@@ -104,7 +84,7 @@ public class OptionsTests : GameTest
 			Player.Click("options(Clone)/btBack");
 			Player.Wait(2f);
 
-			string next = start("click btOptions\nwait 1\nshow");
+			string next = play("click btOptions\nwait 1\nshow");
 			Assert.DoesNotContain("options(Clone)/music/checkMark", next);
 			Assert.Contains("options(Clone)/sound/checkMark: [x]", next);
 		}
@@ -348,13 +328,13 @@ public class OptionsTests : GameTest
 		PlayerInfo.Instance.addGold(500);
 		saveByLeavingTheBank();
 
-		string uploaded = start(SignIn + "click btPlay\nwait 4\nclick board/btBack\nwait 0.5");
+		string uploaded = play(SignIn + "click btPlay\nwait 4\nclick board/btBack\nwait 0.5");
 		Assert.Contains("+ Main Camera/saveInTheCloudIcon: Saved in the cloud", uploaded);
 		Assert.Equal(1, PlayerPrefs.GetInt("logOnGooglePlay"));
 
 		// This device's copy falls behind the cloud's.
 		PlayerPrefs.SetString("blacksmithData", behind);
-		string next = start("wait 3\nshow");
+		string next = play("wait 3\nshow");
 		Assert.Contains("village/goldValue: 500", next);
 		Assert.Equal(100, saved("xp").AsInt);
 	}
@@ -394,7 +374,7 @@ public class OptionsTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("achievementsValue_0"));
 		saveByLeavingTheBank();
 
-		string log = start(SignIn + "click btStats\nwait 2\nclick stats(Clone)/btBack\nwait 2\nclick btAchievements");
+		string log = play(SignIn + "click btStats\nwait 2\nclick stats(Clone)/btBack\nwait 2\nclick btAchievements");
 		Assert.Contains("achievement achievement_deluxe_collection: ", log);
 	}
 }

@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -29,27 +27,11 @@ public class StartTests : GameTest
 		Player.Key("escape");
 		Assert.True(Player.HasQuit);
 
-		string shown = play("wait 4\nshow\nquit\n");
+		string shown = play("wait 4\nshow");
 		foreach (string line in new[] { "village/goldValue: 1234", "village/gemValue: 2", "village/dayValue: Year 1, Spring, Day 1" })
 		{
 			Assert.Contains(line, village);
 			Assert.Contains(line, shown);
-		}
-	}
-
-	// The start command as a separate process on this test's PlayerPrefs folder.
-	static string play(string commands)
-	{
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Play.dll"))
-		{ RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-		start.Environment["PLAYERPREFS_DIR"] = PlayerPrefs.Folder;
-		using (Process p = Process.Start(start))
-		{
-			p.StandardInput.Write(commands);
-			p.StandardInput.Close();
-			string output = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return output;
 		}
 	}
 }

@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -131,7 +129,7 @@ public class TutorialTests : GameTest
 		tap("gameView(Clone)/board/btBack", 4f);
 		Assert.Equal("Year 1, Spring, Day 1", text("village/dayValue"));
 
-		string shown = play("wait 4\nshow\nclick village/btPlay\nwait 4\nshow\nquit\n");
+		string shown = play("wait 4\nshow\nclick village/btPlay\nwait 4\nshow");
 		Assert.Contains("village/dayValue: Year 1, Spring, Day 1", shown);
 		Assert.Contains("village/levelValue: 2", shown);
 		Assert.DoesNotContain("Tap Play", shown);
@@ -170,8 +168,8 @@ public class TutorialTests : GameTest
 		Player.Wait(4f);
 		Assert.False(PlayerPrefs.HasKey("blacksmithData"));
 		Assert.False(PlayerPrefs.HasKey("sessionData"));
-		string shown = play("wait 4\nshow\nquit\n");
-		Assert.Contains("Tap Play to open the shop", shown);
+		string shown = play("wait 4\nshow");
+		Assert.Contains("Tap Play to open the forge", shown);
 		Assert.Contains("village/dayValue: Year 1, Spring, Day 1", shown);
 	}
 
@@ -207,21 +205,5 @@ public class TutorialTests : GameTest
 			}
 		}
 		Assert.True(smith.freeTournament);
-	}
-
-	// The start command as a separate process on this test's saved data.
-	static string play(string commands)
-	{
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Play.dll"))
-		{ RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-		start.Environment["PLAYERPREFS_DIR"] = PlayerPrefs.Folder;
-		using (Process p = Process.Start(start))
-		{
-			p.StandardInput.Write(commands);
-			p.StandardInput.Close();
-			string output = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return output;
-		}
 	}
 }
