@@ -50,7 +50,6 @@ namespace UnityEngine
 	{
 		internal static readonly bool Enabled = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DEBUG_LOG"));
 		public static void Log(object message) { Write("", message); }
-		public static void LogWarning(object message) { Write("warning: ", message); }
 		public static void LogError(object message) { Write("error: ", message); }
 		static void Write(string kind, object message) { if (Enabled) Console.Error.WriteLine(kind + message); }
 	}
@@ -96,14 +95,10 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) dirty = true; }
-		public static void DeleteAll() { Values.Clear(); dirty = true; }
 
 		static void Set(string key, object value) { Values[key] = value; dirty = true; }
 

@@ -48,37 +48,20 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)Engine.now; } }
 		public static float deltaTime { get; internal set; } = Engine.FrameTime;
-		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		public static float timeScale { get; set; } = 1f;
 	}
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static bool button, buttonDown, buttonUp;
+		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; internal set; }
 
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int index) { return index == 0 && button; }
-		public static bool GetMouseButtonDown(int index) { return index == 0 && buttonDown; }
-		public static bool GetMouseButtonUp(int index) { return index == 0 && buttonUp; }
 
-		internal static void Key(KeyCode key, bool pressed)
-		{
-			if (pressed) { held.Add(key); down.Add(key); }
-			else { held.Remove(key); up.Add(key); }
-		}
+		// A key is up for the one frame after its release.
+		internal static void Key(KeyCode key, bool pressed) { if (!pressed) up.Add(key); }
 
-		internal static void Button(bool pressed)
-		{
-			button = pressed;
-			if (pressed) buttonDown = true; else buttonUp = true;
-		}
-
-		// Down and up last one frame.
-		internal static void EndFrame() { down.Clear(); up.Clear(); buttonDown = buttonUp = false; }
+		internal static void EndFrame() { up.Clear(); }
 	}
 }

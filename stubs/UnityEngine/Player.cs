@@ -185,14 +185,13 @@ namespace UnityEngine
 
 		static void Press(GameObject g, Vector3 at)
 		{
-			Engine.Step(() => { Input.mousePosition = at; Input.Button(true); Engine.pressed = g; Send(g, "OnMouseDown"); });
+			Engine.Step(() => { Input.mousePosition = at; Engine.pressed = g; Send(g, "OnMouseDown"); });
 		}
 
 		static void Release(GameObject g)
 		{
 			Engine.Step(() =>
 			{
-				Input.Button(false);
 				Camera cam = Camera.main;
 				Vector3 w = (object)cam != null ? cam.ScreenToWorldPoint(Input.mousePosition) : Input.mousePosition;
 				if (g.components.OfType<Collider2D>().Any(c => c.Hits(w))) Send(g, "OnMouseUpAsButton");

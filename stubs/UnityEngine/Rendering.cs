@@ -143,7 +143,6 @@ namespace UnityEngine
 	// Unity 5.x ParticleSystem: the main-module values as plain properties, and the play state. No particle is simulated.
 	public class ParticleSystem : Component
 	{
-		bool playing;
 		float life = 5f, delay, size = 1f;
 		Color colour = Color.white;
 		int max = 1000;
@@ -154,10 +153,9 @@ namespace UnityEngine
 		public Color startColor { get { return colour; } set { colour = value; } }
 		public float startSize { get { return size; } set { size = value; } }
 		public int maxParticles { get { return max; } set { max = Math.Max(0, value); } }
-		public bool isPlaying { get { return playing; } }
 
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
+		public void Play() { }	// starts the emission in Unity; nothing is drawn here
+		public void Stop() { }
 		public void Clear() { }	// removes the live particles in Unity; none are simulated here
 	}
 
@@ -166,72 +164,24 @@ namespace UnityEngine
 	{
 		float min = 0.1f, maxS = 0.1f;
 		Vector3 velocity = Vector3.zero;
-		bool emitting = true;
 		public float minSize { get { return min; } set { min = value; } }
 		public float maxSize { get { return maxS; } set { maxS = value; } }
 		public Vector3 localVelocity { get { return velocity; } set { velocity = value; } }
-		public bool emit { get { return emitting; } set { emitting = value; } }
 	}
 
 	public class Animator : Component
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 	}
 
-	// Builds a form body: url-encoded for fields only, multipart/form-data once binary data is added (as Unity does).
+	// The fields of a web request; nothing is sent from this machine.
 	public class WWWForm
 	{
-		readonly List<string> names = new List<string>();
-		readonly List<byte[]> values = new List<byte[]>();
-		readonly List<string> files = new List<string>();
-		readonly List<string> types = new List<string>();
-		readonly string boundary = "--------" + Guid.NewGuid().ToString("N").Substring(0, 24);
-		bool multipart;
+		readonly Dictionary<string, byte[]> fields = new Dictionary<string, byte[]>();
 
-		public void AddField(string fieldName, string value)
-		{
-			names.Add(fieldName); values.Add(Encoding.UTF8.GetBytes(value ?? "")); files.Add(null); types.Add("text/plain; charset=\"utf-8\"");
-		}
+		public void AddField(string fieldName, string value) { fields[fieldName] = Encoding.UTF8.GetBytes(value ?? ""); }
 
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
-		{
-			multipart = true;
-			names.Add(fieldName); values.Add(contents ?? new byte[0]); files.Add(fileName ?? fieldName + ".dat"); types.Add(mimeType ?? "application/octet-stream");
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = multipart ? "multipart/form-data; boundary=\"" + boundary + "\"" : "application/x-www-form-urlencoded";
-				return h;
-			}
-		}
-
-		public byte[] data
-		{
-			get
-			{
-				MemoryStream s = new MemoryStream();
-				for (int i = 0; i < names.Count; i++)
-				{
-					if (multipart)
-					{
-						string head = "--" + boundary + "\r\nContent-Type: " + types[i] + "\r\nContent-disposition: form-data; name=\"" + names[i] + "\""
-							+ (files[i] != null ? "; filename=\"" + files[i] + "\"" : "") + "\r\n\r\n";
-						Write(s, head); s.Write(values[i], 0, values[i].Length); Write(s, "\r\n");
-					}
-					else
-						Write(s, (i > 0 ? "&" : "") + Uri.EscapeDataString(names[i]) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(values[i])));
-				}
-				if (multipart) Write(s, "--" + boundary + "--\r\n");
-				return s.ToArray();
-			}
-		}
-
-		static void Write(Stream s, string t) { byte[] b = Encoding.UTF8.GetBytes(t); s.Write(b, 0, b.Length); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { fields[fieldName] = contents ?? new byte[0]; }
 	}
 }
