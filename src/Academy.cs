@@ -27,7 +27,6 @@ public class Academy : MonoBehaviour
 
 	public void init()
 	{
-		Game game = Camera.main.GetComponent<Game>();
 		transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, transform.position.z);
 
 		skillViews = new SkillView[NB_SKILLS];

@@ -19,7 +19,6 @@ public class PopupBetInit : Popup {
 	public Button btValidate;
 
 	private short betType;
-	private int stake;
 
 	void Awake() {
 		btValidate.action = "validateBet";
@@ -40,7 +39,6 @@ public class PopupBetInit : Popup {
 	/// Example: a stake of 300 gold pays 600 if the bet is won.
 	/// </summary>
 	public void updateGoldValueFromBet(int pBet) {
-		stake = pBet;
 		goldValue.setTextDirect(pBet * GAIN_MULTIPLIER);
 	}
 
@@ -54,6 +52,8 @@ public class PopupBetInit : Popup {
 	/// </summary>
 	public void validateBet() {
 		Game game = Camera.main.GetComponent<Game>();
+		// The stake is the amount shown, which the buttonAddBet buttons set.
+		int stake = betAmount.getValue();
 		if (stake > 0 && stake <= PlayerInfo.Instance.getGold()) {
 			BetManager.Instance.initBet(betType, stake * GAIN_MULTIPLIER, BetManager.STATE_PENDING);
 			game.addGold(-stake, Vector3.zero);

@@ -35,18 +35,9 @@ public class PopupTuto : MonoBehaviour {
 		iTween.ScaleTo(gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.5f, "delay", pDelay, "easeType", "easeOutBack"));
 
 		CancelInvoke();
-		if (isExplanationStep(pState)) {
+		if (System.Array.IndexOf(EXPLANATION_STEPS, pState) >= 0) {
 			Invoke("nextStep", pDelay + READING_TIME);
 		}
-	}
-
-	private static bool isExplanationStep(int pState) {
-		for (int i = 0; i < EXPLANATION_STEPS.Length; i++) {
-			if (EXPLANATION_STEPS[i] == pState) {
-				return true;
-			}
-		}
-		return false;
 	}
 
 	/// <summary>

@@ -9,8 +9,6 @@ using System.Collections.Generic;
 /// </summary>
 public class RecapAdventurer : MonoBehaviour
 {
-	private const short ADVENTURER_ID = 23;
-
 	public TextMesh questLevel;
 	public TextMesh statName;
 	public TextMesh wantedValue;
@@ -46,9 +44,10 @@ public class RecapAdventurer : MonoBehaviour
 		// he left with none). The last weapon sold stays from an older day when none was sold today.
 		int value = 0;
 		Dictionary<short, short> finishNpc = pSession.getListOfFinishNpc();
-		if (finishNpc.ContainsKey(ADVENTURER_ID))
+		short adventurerId = (short)Constants.NPC_ID.ADVENTURER;
+		if (finishNpc.ContainsKey(adventurerId))
 		{
-			value = finishNpc[ADVENTURER_ID];
+			value = finishNpc[adventurerId];
 		}
 		bool questDone = value > 0 && value >= wanted;
 

@@ -65,15 +65,7 @@ public static class TutorialManager
 		short[] activeSlots = getSlotsForState(pState);
 		for (short i = 0; i < nbSlots; i++)
 		{
-			bool isActive = false;
-			for (int j = 0; j < activeSlots.Length; j++)
-			{
-				if (activeSlots[j] == i)
-				{
-					isActive = true;
-				}
-			}
-			pBoard.getSlot(i).IsActive = isActive;
+			pBoard.getSlot(i).IsActive = System.Array.IndexOf(activeSlots, i) >= 0;
 		}
 	}
 }

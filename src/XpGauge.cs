@@ -12,9 +12,6 @@ public class XpGauge : MonoBehaviour {
 	public TextMesh levelValue;
 	public TextMesh xpValue;
 
-	private int minXp;
-	private int currentXp;
-	private int maxXp;
 	private float barFullScale;
 
 	void Awake() {
@@ -23,10 +20,7 @@ public class XpGauge : MonoBehaviour {
 	}
 
 	public void init(int pMinXp, int pCurrentXp, int pMaxXp) {
-		minXp = pMinXp;
-		currentXp = pCurrentXp;
-		maxXp = pMaxXp;
-		updateDisplay(false);
+		updateDisplay(pMinXp, pCurrentXp, pMaxXp, false);
 	}
 
 	public void addValue(int pXp) {
@@ -46,25 +40,21 @@ public class XpGauge : MonoBehaviour {
 			hasLevelUp = true;
 		}
 
-		minXp = blacksmith.getXpMinForLevel(level);
-		currentXp = blacksmith.getXp();
-		maxXp = blacksmith.getXpMaxForLevel(level);
-
 		if (hasLevelUp) {
 			Camera.main.GetComponent<Game>().updateGemOnAcademy();
 			iTween.PunchScale(levelValue.gameObject, iTween.Hash("x", 0.5f, "y", 0.5f, "time", 0.6f));
 		}
-		updateDisplay(true);
+		updateDisplay(blacksmith.getXpMinForLevel(level), blacksmith.getXp(), blacksmith.getXpMaxForLevel(level), true);
 	}
 
-	private void updateDisplay(bool pAnimate) {
+	private void updateDisplay(int pMinXp, int pCurrentXp, int pMaxXp, bool pAnimate) {
 		levelValue.text = Blacksmith.Instance.getLevel().ToString();
-		xpValue.text = currentXp.ToString() + "/" + maxXp.ToString();
+		xpValue.text = pCurrentXp.ToString() + "/" + pMaxXp.ToString();
 
 		// Example: level from 100 to 300 xp with 150 xp fills a quarter of the bar.
 		float progress = 1f;
-		if (maxXp > minXp) {
-			progress = Mathf.Clamp01((float)(currentXp - minXp) / (float)(maxXp - minXp));
+		if (pMaxXp > pMinXp) {
+			progress = Mathf.Clamp01((float)(pCurrentXp - pMinXp) / (float)(pMaxXp - pMinXp));
 		}
 		float barScale = barFullScale * progress;
 

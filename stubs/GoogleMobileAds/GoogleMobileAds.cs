@@ -22,7 +22,6 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request) { loaded = request != null && !string.IsNullOrEmpty(adUnitId); }
 
-
 		public void Show() { loaded = false; }
 	}
 

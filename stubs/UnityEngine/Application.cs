@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 
 		public static int loadedLevel { get; internal set; }
-		public static string loadedLevelName { get; internal set; } = "";
 		public static int targetFrameRate { get; set; } = -1;
 
 		// The registration order is the build index; registering a name again replaces its build.
@@ -88,8 +87,7 @@ namespace UnityEngine
 				values = new Dictionary<string, object>();
 				if (File.Exists(FilePath))
 					foreach (KeyValuePair<string, string[]> e in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)))
-						values[e.Key] = e.Value[0] == "int" ? int.Parse(e.Value[1], CultureInfo.InvariantCulture)
-							: e.Value[0] == "float" ? (object)float.Parse(e.Value[1], CultureInfo.InvariantCulture) : e.Value[1];
+						values[e.Key] = e.Value[0] == "int" ? int.Parse(e.Value[1], CultureInfo.InvariantCulture) : (object)e.Value[1];
 				return values;
 			}
 		}
@@ -108,8 +106,7 @@ namespace UnityEngine
 			if (!dirty || values == null) return;
 			Directory.CreateDirectory(Folder);
 			Dictionary<string, string[]> data = values.ToDictionary(e => e.Key, e => new[] {
-				e.Value is int ? "int" : e.Value is float ? "float" : "string",
-				Convert.ToString(e.Value is float ? ((float)e.Value).ToString("R", CultureInfo.InvariantCulture) : e.Value, CultureInfo.InvariantCulture) });
+				e.Value is int ? "int" : "string", Convert.ToString(e.Value, CultureInfo.InvariantCulture) });
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(data));
 			dirty = false;
 		}

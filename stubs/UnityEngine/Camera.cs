@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's Camera (orthographic; main is the live camera tagged MainCamera), Screen
-// (640 x 1136), Time (simulated, see Engine) and Input (set by the Player: mouse position and buttons, keys).
+// (640 x 1136), Time (simulated, see Engine) and Input (set by the Player: mouse position, released keys).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -60,7 +60,7 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
 		// A key is up for the one frame after its release.
-		internal static void Key(KeyCode key, bool pressed) { if (!pressed) up.Add(key); }
+		internal static void KeyUp(KeyCode key) { up.Add(key); }
 
 		internal static void EndFrame() { up.Clear(); }
 	}

@@ -274,15 +274,16 @@ namespace UnityEngine
 		// ---------------------------------------------------------------- destroy
 		internal static void Doom(Object obj, float delay)
 		{
-			doomed.Add(new Delayed { target = obj, due = now + delay, seq = seq++ });
+			doomed.Add(new Delayed { target = obj, due = now + delay });
 		}
 
 		static void RunDestroys()
 		{
 			if (doomed.Count > 0)
 			{
-				List<Delayed> due = doomed.Where(d => d.due <= now + Eps).ToList();
-				doomed.RemoveAll(d => d.due <= now + Eps);
+				Predicate<Delayed> ripe = d => d.due <= now + Eps;
+				List<Delayed> due = doomed.FindAll(ripe);
+				doomed.RemoveAll(ripe);
 				foreach (Delayed d in due) DestroyNow(d.target);
 			}
 			if (compact) Compact();
@@ -385,7 +386,6 @@ namespace UnityEngine
 					Unload();
 					quit = quitAsked = false;
 					Application.loadedLevel = index;
-					Application.loadedLevelName = Application.scenes[index].Key;
 					Build(Application.scenes[index].Value);
 				}
 				finally { loading = false; }

@@ -45,7 +45,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in Engine.objects)
 			{
-				if (g.destroyed || !g.IsLive || !g.activeInHierarchy) continue;
+				if (!g.IsLive || !g.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(g)) return g;
 				foreach (Component c in g.components) if (type.IsInstanceOfType(c)) return c;
 			}

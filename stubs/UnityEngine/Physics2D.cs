@@ -29,11 +29,9 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		readonly Collider2D hit;
-		readonly Vector2 at;
-		internal RaycastHit2D(Collider2D collider, Vector2 point) { hit = collider; at = point; }
+		internal RaycastHit2D(Collider2D collider) { hit = collider; }
 		public Collider2D collider { get { return hit; } }
 		public Transform transform { get { return (object)hit != null ? hit.transform : null; } }
-		public Vector2 point { get { return at; } }
 	}
 
 	public static class Physics2D
@@ -52,7 +50,7 @@ namespace UnityEngine
 				float z = c.transform.position.z;
 				if ((object)best == null || z <= bestZ) { best = c; bestZ = z; }
 			}
-			return new RaycastHit2D(best, (object)best != null ? origin : Vector2.zero);
+			return new RaycastHit2D(best);
 		}
 	}
 
@@ -66,7 +64,6 @@ namespace UnityEngine
 	{
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float gravityScale { get; set; } = 1f;
 		public Vector2 velocity { get; set; }
 		internal float angularVelocity;
 
@@ -77,7 +74,7 @@ namespace UnityEngine
 		internal void Simulate(float dt)
 		{
 			Vector2 v = velocity;
-			v.y -= 9.81f * gravityScale * dt;
+			v.y -= 9.81f * dt;
 			velocity = v * (1f / (1f + drag * dt));
 			transform.position += (Vector3)(velocity * dt);
 			if (angularVelocity != 0f) transform.rotation = Quaternion.Euler(0f, 0f, angularVelocity * dt) * transform.rotation;

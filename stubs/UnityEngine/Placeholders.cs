@@ -79,7 +79,7 @@ namespace UnityEngine
 			{
 				for (Transform a = home.t; (object)a != null; a = a.parentT) { Component c = a.go.Find(t); if ((object)c != null) return c; }
 				foreach (GameObject root in Engine.objects)
-					if ((object)root.t.parentT == null && !root.destroyed && root.IsLive) { Component c = root.Find(t); if ((object)c != null) return c; }
+					if ((object)root.t.parentT == null && root.IsLive) { Component c = root.Find(t); if ((object)c != null) return c; }
 			}
 			if (depth >= MaxDepth) return null;
 
@@ -93,7 +93,6 @@ namespace UnityEngine
 				Component c = g.AddComponent(t);
 				if (game && g.Find(typeof(Renderer)) == null) g.AddComponent(typeof(SpriteRenderer));
 				if (game && HasMouseHandler(t) && g.Find(typeof(Collider2D)) == null) g.AddComponent(typeof(BoxCollider2D));
-				if (c is TextMesh) ((TextMesh)c).text = "";
 				result = c;
 			}
 			foreach (Component c in g.components.ToArray()) if (c is MonoBehaviour) Fill(c, depth + 1);

@@ -162,8 +162,8 @@ namespace UnityEngine
 		{
 			KeyCode code;
 			if (!Enum.TryParse(key, true, out code)) throw new ArgumentException("unknown key \"" + key + "\"");
-			Engine.Step(() => Input.Key(code, true));
-			Engine.Step(() => Input.Key(code, false));
+			Engine.Step(null);
+			Engine.Step(() => Input.KeyUp(code));
 		}
 
 		static GameObject Pressable(string nameOrPath)
@@ -233,21 +233,22 @@ namespace UnityEngine
 				if (!g.IsLive || !g.activeInHierarchy) continue;
 				Vector3 p = g.t.position;
 				if (Math.Abs(p.x - c.x) > half.x || Math.Abs(p.y - c.y) > half.y) continue;
+				string path = null;   // PathOf scans the scene: once an object at most
 				TextMesh tm = g.GetComponent<TextMesh>();
 				if ((object)tm != null && !string.IsNullOrWhiteSpace(tm.text) && tm.color.a > 0f)
 				{
 					MeshRenderer r = g.GetComponent<MeshRenderer>();
 					Vector3 s = g.t.lossyScale;
 					if (((object)r == null || r.enabled) && s.x != 0f && s.y != 0f)
-						v.texts.Add(new KeyValuePair<string, string>(PathOf(g), tm.text.Replace("\r\n", "\n").Replace("\n", "\\n")));
+						v.texts.Add(new KeyValuePair<string, string>(path = PathOf(g), tm.text.Replace("\r\n", "\n").Replace("\n", "\\n")));
 				}
 				if (g.components.Any(x => x is MonoBehaviour && Placeholders.HasMouseHandler(x.GetType()))
 					&& g.components.OfType<Collider2D>().Any(x => x.Hits(p)))
 				{
-					v.clicks.Add(PathOf(g));
+					v.clicks.Add(path = path ?? PathOf(g));
 					SpriteRenderer sr = g.GetComponent<SpriteRenderer>();
 					if ((object)sr != null && sr.enabled && (object)sr.sprite != null && !string.IsNullOrEmpty(sr.sprite.name))
-						v.looks.Add(PathOf(g) + ": " + sr.sprite.name);
+						v.looks.Add(path + ": " + sr.sprite.name);
 				}
 			}
 			v.texts.Sort((a, b) => string.CompareOrdinal(a.Key, b.Key) != 0 ? string.CompareOrdinal(a.Key, b.Key) : string.CompareOrdinal(a.Value, b.Value));
@@ -331,13 +332,13 @@ namespace UnityEngine
 				string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				string cmd = w[0].ToLowerInvariant();
 				float x = 0f, y = 0f;
+				if (cmd == "show") { output.Write(Show()); output.Flush(); continue; }
+				if (cmd == "quit") { Application.Quit(); continue; }
 				try
 				{
 					View before = Look();
 					switch (cmd)
 					{
-						case "show": output.Write(Show()); output.Flush(); continue;
-						case "quit": Application.Quit(); continue;
 						case "click": Need(w.Length >= 2, "click NAME"); Click(Join(w, 1, w.Length)); break;
 						case "drag":
 							if (w.Length >= 4 && Number(w[w.Length - 2], out x) && Number(w[w.Length - 1], out y)) Drag(Join(w, 1, w.Length - 2), x, y);

@@ -16,8 +16,7 @@ namespace UnityEngine
 		readonly Color[] pixels;
 
 		// Blank placeholder texture: 100 x 100 pixels, one world unit at Unity's default 100 pixels per unit.
-		public Texture2D() : this(100, 100) { }
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D() : this(100, 100, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			w = Math.Max(1, width); h = Math.Max(1, height); fmt = format;

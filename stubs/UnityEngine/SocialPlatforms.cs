@@ -15,14 +15,11 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
-		string userName { get; }
-		string id { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
 	public interface IScore
 	{
-		string leaderboardID { get; }
 		long value { get; }
 		string formattedValue { get; }
 		string userID { get; }
@@ -42,7 +39,6 @@ namespace UnityEngine.SocialPlatforms
 	internal class LocalUser : ILocalUser
 	{
 		public bool authenticated { get; private set; }
-		public string userName { get { return Environment.UserName; } }
 		public string id { get { return Environment.UserName; } }
 
 		public void Authenticate(Action<bool> callback)

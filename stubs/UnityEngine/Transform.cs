@@ -54,7 +54,6 @@ namespace UnityEngine
 
 		static float Div(float a, float b, float keep) { return b == 0f ? keep : a / b; }
 
-
 		// A child by name, or a path of names ("a/b") below this transform; inactive children too.
 		public Transform Find(string name)
 		{
