@@ -41,7 +41,10 @@ public class XpGauge : MonoBehaviour {
 		}
 
 		if (hasLevelUp) {
-			Camera.main.GetComponent<Game>().updateGemOnAcademy();
+			Game game = Camera.main.GetComponent<Game>();
+			game.updateGemOnAcademy();
+			// The village writes the level and rank beside the gauge.
+			game.village.displayDetails(game.session);
 			iTween.PunchScale(levelValue.gameObject, iTween.Hash("x", 0.5f, "y", 0.5f, "time", 0.6f));
 		}
 		updateDisplay(blacksmith.getXpMinForLevel(level), blacksmith.getXp(), blacksmith.getXpMaxForLevel(level), true);

@@ -355,6 +355,7 @@ public class EventsTests : GameTest
 		click("gameoverTournament(Clone)/btContinue", 4f);
 		Assert.Equal(score, gold);
 		Assert.Equal(xp + pXp, smith.getXp());
+		Assert.Equal(smith.getRegularLevel().ToString(), text("village/levelValue"));
 		Assert.Equal(score, smith.getHighscoreTournament(Constants.LEAGUE_ID.IRON));
 		Assert.False(game.hasStartedATournament());
 		UnityEngine.SocialPlatforms.IScore[] scores = null;
