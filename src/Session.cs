@@ -1172,18 +1172,14 @@ public class Session : MonoBehaviour
 			int length = this.listOfWaitingNpcId.Count;
 			for (int i = 0; i < length; i++)
 			{
-				// Waiting-list ids 0 and 1 are guards; others are recorded as unhappy. The loop
-				// index i is used on NpcsDisplayed, which has only 3 slots, so more than three
-				// waiting ids goes out of range.
+				// Waiting-list ids 0 and 1 are guards; others are recorded as unhappy.
 				if (this.listOfWaitingNpcId[i] == 0 || this.listOfWaitingNpcId[i] == 1)
 				{	
 					this.nbGuardFinishId++;
-                    this.NpcsDisplayed[i].badSatisfaction();
 				}
 				else
 				{
 					this.listOfFinishNpc.Add(this.listOfWaitingNpcId[i], 0);
-                    this.NpcsDisplayed[i].badSatisfaction();
                 }
 			}
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -163,14 +165,19 @@ public class DayEndTests : GameTest
 	{
 		inVillage();
 		play();
+		// A line of customers: the first fills the counter's empty place, four stay waiting.
+		List<short> waiting = (List<short>)typeof(Session).GetField("listOfWaitingNpcId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.session);
+		waiting.AddRange(new short[] { 3, 0, 4, 5, 6 });
 		game.decrementLife();
 		Player.Find("npc2(Clone)").GetComponent<Npc>().setNbTurn(1);
 		Player.Click("slot(Clone)#20");
 		Player.Wait(1f);
 		Assert.True(game.gameIsOver());
 		Assert.Equal("Game over", text("Main Camera/textMessage/message"));
+		Assert.Equal(0, game.session.getListOfFinishNpc()[6]);
+		Assert.Equal(2, game.session.getNbGuardFinishId());
 
-		Player.Wait(8f);
+		Player.Wait(12f);
 		Player.Click("recap(Clone)/btNext");
 		Player.Wait(1f);
 		Assert.Equal("Game over", text("gameover(Clone)/title"));
