@@ -164,7 +164,9 @@ public class Game : MonoBehaviour
         // Village at begin
         village.init(session);
         isLoaded = true;
-        startVillage();
+        // The village starts once the scene's objects have had their first frame (their Start).
+        StartCoroutine(startVillageNextFrame());
+        IEnumerator startVillageNextFrame() { yield return null; startVillage(); }
     }
 
     public void startVillage(float pDelay = 0f)

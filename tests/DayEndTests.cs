@@ -133,6 +133,12 @@ public class DayEndTests : GameTest
 		Assert.Contains("\"score\":\"" + score + "\"", PlayerPrefs.GetString("gameData"));
 		Assert.Contains("\"xp\":\"85\"", PlayerPrefs.GetString("blacksmithData"));
 		Assert.Contains("shopItem", PlayerPrefs.GetString("inventoryData"));
+
+		// The shop, reached in this session, opens from the village and closes the board's chest.
+		Player.Click("village/btShop");
+		Player.Wait(2f);
+		List<SoundManager.SOUND_ID> sounds = game.musicManager.LastSounds;
+		Assert.Equal(SoundManager.SOUND_ID.CLOSE_CHEST, sounds[sounds.Count - 2]);   // before the shop's notice
 	}
 
 	[Fact]
