@@ -101,7 +101,7 @@ public class PopupSkill : MonoBehaviour {
 	void Update() {
 		if (Input.GetKeyUp (KeyCode.Escape)) {
 			Game game = Camera.main.GetComponent<Game>();
-			if( game.currentPopup != null && game.currentPopup.GetComponent<Popup>() == this){
+			if( game.currentPopup != null && game.currentPopup.GetComponent<PopupSkill>() == this){
 				close();
 			}
 		}

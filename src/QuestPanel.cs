@@ -108,8 +108,10 @@ public class QuestPanel : MonoBehaviour
 				// The recipe takes the screen: the panel closes first.
 				close();
 			}
+			// A recipe part left to unlock saves the game itself; the gold given when all are known does not.
+			bool recipeSaves = pQuest.hasLegendaryReward() && Blacksmith.Instance.getListOfLegendaryWeaponAvailableForRecipe().Count > 0;
 			giveReward(pQuest, pXpGauge);
-			if (!pQuest.hasLegendaryReward())
+			if (!recipeSaves)
 			{
 				game.saveGame();
 			}
@@ -120,7 +122,6 @@ public class QuestPanel : MonoBehaviour
 		}
 	}
 
-	// The legendary recipe saves the game itself once its part is unlocked.
 	private void giveReward(Quest pQuest, XpGauge pXpGauge)
 	{
 		Game game = Camera.main.GetComponent<Game>();

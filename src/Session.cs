@@ -1337,9 +1337,8 @@ public class Session : MonoBehaviour
 	public string		getSessionName(int pId)
 	{	
 		int session = this.getNbDayInThisSeason(pId);
-		// 40 days per year with 10-day seasons. Integer division starts year 1 at day 0, so day 40
-		// already counts as year 2 while days 1..39 are year 1.
-		int year = pId / (4 * NB_SESSION_PER_SEASON) + 1;
+		// 40 days per year with 10-day seasons: days 1..40 are year 1.
+		int year = (pId - 1) / (4 * NB_SESSION_PER_SEASON) + 1;
 		
 		return LanguageManager.Instance.getString("year")+ " " + year + ", " + LanguageManager.Instance.getStringArray("season_names[]", this.seasonId - 1) + ", " + LanguageManager.Instance.getString("day") + " " + session;
 	}

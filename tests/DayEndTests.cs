@@ -144,26 +144,29 @@ public class DayEndTests : GameTest
 	[Fact]
 	public void TheLastDayOfASeasonIsFollowedByTheNextSeason()
 	{
+		// Day 40, the last of winter and of year 1, with a guard and the squire.
 		inVillage();
-		while (Blacksmith.Instance.getDayFromBeginning() % Session.NB_SESSION_PER_SEASON != 0)
+		while (Blacksmith.Instance.getDayFromBeginning() % (4 * Session.NB_SESSION_PER_SEASON) != 39)
 		{
 			Blacksmith.Instance.addOneDayFromBeginning();
 		}
+		game.session.startNewSession(40, new short[] { 0, 2 });
+		Assert.Equal("Year 1, Winter, Day 10", game.session.getSessionName(game.session.getId()));
 		Blacksmith.Instance.freeTournament = false;
 		play();
-		sendAway(guard());
+		sendAway("npc0(Clone)");
 		sendAway("npc2(Clone)");
 		Player.Wait(8f);
 		Player.Click("recap(Clone)/btNext");
 		Player.Wait(3f);
 
-		Assert.Equal(2, game.session.getSeasonId());
+		Assert.Equal(1, game.session.getSeasonId());
 		Assert.True(Blacksmith.Instance.freeTournament);
 		Assert.True(shown("seasonChangeVIewPrefab(Clone)"));
 		Assert.NotEqual(-9.85f, Camera.main.transform.position.x, 2);
 		Player.Wait(6f);
 		Assert.Equal(-9.85f, Camera.main.transform.position.x, 2);
-		Assert.Contains("Summer", text("village/dayValue"));
+		Assert.Equal("Year 2, Spring, Day 1", text("village/dayValue"));
 	}
 
 	[Fact]

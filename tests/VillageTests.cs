@@ -89,6 +89,11 @@ public class VillageTests : GameTest
 		click("village/btAcademy", 2f);
 		buySkill(0);
 		click("academy(Clone)/skillViewPrefab(Clone)#0");
+		Player.Key("escape");   // the back key closes the skill's popup, the academy stays
+		Player.Wait(1f);
+		Assert.Null(game.currentPopup);
+		Assert.True(Player.Find("academy(Clone)").activeInHierarchy);
+		click("academy(Clone)/skillViewPrefab(Clone)#0");
 		click("popupSkill(Clone)/btLevel3");
 		Assert.Equal("5", text("popupSkill(Clone)/price"));
 		click("popupSkill(Clone)/btBuy");
@@ -249,6 +254,8 @@ public class VillageTests : GameTest
 		click("questPanel/questPrefab(Clone)/btReclame", 2f);
 		Assert.Equal("1000", text("popupReward(Clone)/goldRewardValue"));
 		Assert.Equal(1000, smith.getGold());
+		Assert.Equal(1000, saved["gold"].AsInt);
+		Assert.True(saved["quest"][2]["claimed"].AsBool);
 	}
 
 	[Fact]
