@@ -7,7 +7,7 @@ using BT = Constants.BET_TYPE_ID;
 /// <summary>The thief's deals, the day's bet and the tournament.</summary>
 public class EventsTests : GameTest
 {
-	const string T = "tournamentView(Clone)/", V = T + "selectNpcView/", S = T + "board/tournamentSlot(Clone)",
+	const string T = "tournamentView(Clone)/", V = T + "selectNpcView/", S = T + "tournamentHud/board/tournamentSlot(Clone)",
 		L = "popupChooseLeague(Clone)/", B = "popupBetInit(Clone)/", TICKET = "gameView(Clone)/board/btBetInfo";
 	static Blacksmith smith { get { return Blacksmith.Instance; } }
 	static TournamentView view { get { return game.TournamentView; } }
@@ -271,7 +271,6 @@ public class EventsTests : GameTest
 		Assert.Equal("0", text(L + "priceLabel"));
 		click("btFreeParticipate", 3f);
 		Assert.Equal(3, smith.getSkillGemNumber());
-		Assert.Equal(20, game.board.getNbSlots());
 		click(V + "heroButton(Clone)#0");        // Gunnar, not met yet
 		Assert.Equal("", text(V + "heroName"));
 		click(V + "heroButton");
@@ -280,6 +279,7 @@ public class EventsTests : GameTest
 		smith.addSatisfaction(2, 3);
 		click(V + "heroButton");
 		click(V + "btValidateNpc", 4f);
+		Assert.Equal(20, game.board.getNbSlots());
 		Assert.False(smith.freeTournament);
 		Assert.Equal("0/25", text(T + "gaugeValue"));
 		click(T + "npc2(Clone)");
@@ -290,7 +290,7 @@ public class EventsTests : GameTest
 	public void LeaguesOpenWithTheLevelAndCostTheirGems()
 	{
 		start(12, 1);
-		click("village/btTournament");
+		meetPipAndChoose();
 		Assert.DoesNotContain("btNetherium", Player.Show());
 		Assert.Equal("1", text(L + "priceLabel"));
 		click(L + "btGold");
@@ -298,10 +298,15 @@ public class EventsTests : GameTest
 		click("btParticipate");
 		Assert.True(on("popupGold(Clone)"));      // the gem shop instead
 		click("popupGold(Clone)/btClose");
+		smith.setSkillGemNumber(2);
 		click("village/btTournament");
+		click(L + "btGold");
 		click("btParticipate", 3f);
 		Assert.Equal(0, smith.getSkillGemNumber());
-		Assert.Equal(Constants.LEAGUE_ID.IRON, game.league);
+		Assert.Equal(Constants.LEAGUE_ID.GOLD, game.league);
+		click(V + "heroButton");
+		click(V + "btValidateNpc", 5f);            // the board starts with the hero: its five ice boxes on it
+		Assert.Equal(5, Enumerable.Range(0, game.board.getNbSlots()).Count(i => slot(i).getElement() != null && slot(i).getElement().GetComponent<Box>() != null));
 	}
 
 	[Fact]
@@ -315,7 +320,7 @@ public class EventsTests : GameTest
 		Assert.Equal("1/25", text(T + "gaugeValue"));
 		int w = view.weaponTempValue.getValue(), m;
 		int[] weapons = weaponSlots();
-		click(T + "board/btBack", 4f);
+		click(T + "tournamentHud/board/btBack", 4f);
 		click("village/btTournament", 5f);    // the round banner pauses the board for 4 s
 		Assert.Equal(w, view.weaponTempValue.getValue());
 		Assert.Equal(2, view.supportNpc.getId());
@@ -349,6 +354,7 @@ public class EventsTests : GameTest
 		Assert.InRange(score, pBonus + 1, pBonus + 999);
 		Assert.Equal(score.ToString(), text("gameoverTournament(Clone)/scoreValue"));
 		Assert.Equal(pXp + " xp", text("gameoverTournament(Clone)/xpValue"));
+		Assert.Contains("gameoverTournament(Clone)/newHighscore: New high score!", Player.Show());
 		Player.Wait(4f);
 		Assert.Equal(score.ToString(), text("popupReward(Clone)/goldRewardValue"));
 		click("popupReward(Clone)/btOk");

@@ -96,6 +96,7 @@ public class ForgeTests : GameTest
 
 		tap(weaponPath(sword));
 		Assert.Equal("Sword", text("popupWeapon(Clone)/weaponTypeName"));
+		Assert.Contains("popupWeapon(Clone)/weaponName: ", Player.Show());   // its name is drawn in its quality's colour
 		tap("popupWeapon(Clone)/btClose");
 
 		Player.Drag(weaponPath(sword), "bgTop/npc2(Clone)");

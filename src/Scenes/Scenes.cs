@@ -96,6 +96,9 @@ public static class Scenes
 		{
 			gameOver.pennants[i] = part<SpriteRenderer>(gameOver.transform, "pennant" + i, -2.4f + 1.2f * i, 2f);
 		}
+		// Shown when the tournament's score is the league's new record.
+		gameOver.newHighscore = part<TextMesh>(gameOver.transform, "newHighscore", 0f, -4.5f);
+		gameOver.newHighscore.text = "New high score!";
 		gameOver.victoryButton = button<Button>(gameOver.transform, "btContinue", 0f, -6f);
 		gameOver.victoryButton.gameObject.AddComponent<buttonVictoryBack>();
 		screens.gameoverTournamentPrefab = gameOver.transform;
@@ -322,6 +325,9 @@ public static class Scenes
 
 		PopupWeapon weapon = template<PopupWeapon>("popupWeapon");
 		Placeholders.KeepEmpty(weapon, "weapon", "weaponShadow");
+		// The name's colour by quality (index 6: legendary), the magic's by magic type 1 to 4.
+		weapon.weaponColorName = new Color[] { Color.white, Color.green, new Color(0.3f, 0.5f, 1f), new Color(0.7f, 0.3f, 1f), new Color(1f, 0.6f, 0f), Color.red, new Color(1f, 0.85f, 0f) };
+		weapon.weaponMagicColor = new Color[] { Color.green, new Color(1f, 0.6f, 0f), new Color(0.3f, 0.5f, 1f), Color.white };
 		button<buttonClosePopupWeapon>(weapon.transform, "btClose", 2.5f, 3.5f);
 		// The screenshot of the weapon is the popup's size.
 		Popup weaponFrame = weapon.gameObject.AddComponent<Popup>();
@@ -474,17 +480,17 @@ public static class Scenes
 		return academy;
 	}
 
-	// A GameView that is also the tournament: its own board, the tournament HUD (gameView, hidden
-	// until the tournament starts) and the hero chooser (ids 2..21 from the first button).
+	// A GameView that is also the tournament: the tournament HUD (gameView, hidden until the
+	// tournament starts) holding its own board, and the hero chooser (ids 2..21 from the first button).
 	private static GameView tournament()
 	{
 		GameView view = template<GameView>("tournamentView", 0f, 0f);
 		Transform t = view.transform;
 		TournamentView tournament = view.gameObject.AddComponent<TournamentView>();
-		view.board = board(t, true);
 		Placeholders.KeepEmpty(tournament, "supportNpc");
 		tournament.npcPosition = go("npcPosition", t, 0f, 5.5f).transform;
 		tournament.gameView = go("tournamentHud", t);
+		view.board = board(tournament.gameView.transform, true);
 		tournament.buttonClearWeapon = button<Button>(tournament.gameView.transform, "btClearWeapon", 3.5f, -4f);
 		tournament.buttonClearWeapon.gameObject.AddComponent<buttonClearWeapon>();
 		// The hero's bonus fades in when he pays, then out: it starts unseen.
