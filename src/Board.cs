@@ -490,11 +490,11 @@ public class Board : MonoBehaviour {
 						int lNewRand;
 						Transform lTransform;
 						// When pReinit is false, the slots that are already magic count toward the
-						// quota and only the shortfall is added.
-						for (int i = lAlreayMagic; i < Blacksmith.Instance.getNumberOfMagicSlots (); i++) {
+						// quota and only the shortfall is added. It stops early when no free, non
+						// magic slot is left.
+						for (int i = lAlreayMagic; i < Blacksmith.Instance.getNumberOfMagicSlots () && Array.Exists (this.slots, lFreeSlot => !lFreeSlot.isMagic () && lFreeSlot.isFree ()); i++) {
 								// Random slots are tried until enough free, non magic ones are
-								// found. A failed try undoes the i++ with i--, so if there are too
-								// few free slots this loop never ends.
+								// found. A failed try undoes the i++ with i--.
 								lNewRand = UnityEngine.Random.Range (0, (int)this.numberOfSlots);
 								lSlot = this.slots [lNewRand];
 								if (!lSlot.isMagic () && lSlot.isFree ()) {
@@ -1443,8 +1443,9 @@ public class Board : MonoBehaviour {
 						}
 				}
 				// Slots are kept in a HashSet, so a slot shared by several weapons is cleared only
-				// once. lArraySlots keeps the order the set gives.
-				Slot[] lArraySlots = new Slot[lListOfSlotsFree.Count];
+				// once. lArraySlots keeps the order the set gives, then room for every weapon and
+				// the bonus mineral.
+				Slot[] lArraySlots = new Slot[Math.Max (lListOfSlotsFree.Count, lListOfWeapons.Count + 1)];
 				int lIndex = 0;
 				HashSet<Slot> lListOfGemsTmp;
 				Int16 lNatureMax = 0;
@@ -1474,18 +1475,23 @@ public class Board : MonoBehaviour {
 						lArraySlots [lIndex] = lSlotTmp;
 						lIndex++;
 				}
+				// Parts shared by several weapons can free fewer slots than the weapons and the
+				// bonus mineral need. The rest go to the board's other empty slots, such as those
+				// of the minerals poured into the molt.
+				foreach (Slot lEmptySlot in this.slots) {
+						if (lIndex < lArraySlots.Length && lEmptySlot.isEmpty () && !lEmptySlot.isWaitingForElement && !lListOfSlotsFree.Contains (lEmptySlot)) {
+								lArraySlots [lIndex++] = lEmptySlot;
+						}
+				}
 				lIndex = 0;
 				Int16 lMaxWNature = 1;
-				Int16 lMinWNature = 1;
+				Int16 lMinWNature = Int16.MaxValue;
 				foreach (Weapon lWeapon in lListOfWeapons) {
 						this.game.addToScore (lWeapon.getQuality () * 10, pSlot.transform.position);
-						// The n-th weapon goes into the n-th freed slot. Each weapon frees at
-						// least two new slots, so there are always enough.
+						// The n-th weapon goes into the n-th slot of lArraySlots.
 						Slot lCurSlot = lArraySlots [lIndex];
 						this.createSparks (lCurSlot.transform.position.x, lCurSlot.transform.position.y);
 						lCurSlot.addElement (lWeapon.transform);
-						// lMinWNature starts at 1, so this branch only runs for natures below 1.
-						// The minimum therefore never goes above 1.
 						if (lWeapon.getNature () < lMinWNature) {
 								lMinWNature = lWeapon.getNature ();
 						}
@@ -1499,7 +1505,7 @@ public class Board : MonoBehaviour {
 						BetManager.Instance.setBetValid (true);
 				}
 				// After the loop, lIndex equals the number of weapons, so lArraySlots[lIndex] is
-				// the first freed slot with no weapon in it. The bonus mineral drops there.
+				// the first slot with no weapon in it. The bonus mineral drops there.
 				if (lIndex > 0) {
 						//Sound Weapon Creation
 						this.duringCreateWeapon = true;

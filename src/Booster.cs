@@ -45,11 +45,12 @@ public class Booster : Element
         Game game = Camera.main.GetComponent<Game>();
         switch (mItemId)
         {
-            // Anvil takes effect at once: the blacksmith uses it, inventory prices are refreshed,
-            // then the game records it.
+            // Anvil takes effect at once: the blacksmith uses it, inventory prices are refreshed
+            // unless an anvil already lowered them today, then the game records it.
             case 27: //anvil
+                bool lPricesLowered = Blacksmith.Instance.getActiveListOfBoosters().Contains(27);
                 Blacksmith.Instance.useBooster(mItemId);
-                game.getInventory().updateAllPrice();
+                if (!lPricesLowered) { game.getInventory().updateAllPrice(); }
                 game.addBooster(mItemId);
               
 

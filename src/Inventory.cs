@@ -161,9 +161,11 @@ public class Inventory : MonoBehaviour
 
             for (int i = 0; i < number; i++)
             {
-                // A shop entry that was never saved reads as id 0 with zero quantity and price,
-                // and it is still recreated here.
-                createShopItem(i, node["shopItem"][i]["id"].AsInt, node["shopItem"][i]["promo"].AsBool, node["shopItem"][i]["qte"].AsInt, node["shopItem"][i]["price"].AsInt);
+                // A slot saved empty holds no id and stays empty.
+                if (node["shopItem"][i]["id"] != null)
+                {
+                    createShopItem(i, node["shopItem"][i]["id"].AsInt, node["shopItem"][i]["promo"].AsBool, node["shopItem"][i]["qte"].AsInt, node["shopItem"][i]["price"].AsInt);
+                }
             }
 
         }

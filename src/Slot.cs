@@ -331,9 +331,8 @@ public class Slot : MonoBehaviour {
 		if (this.burnSprite) {
 			this.burnSprite.color = new Color(1, 1, 1, 1);
 			iTween.ScaleTo(this.burnSprite.gameObject, iTween.Hash("x", 0f, "y", 0f, "time", 0.5f, "delay", 0.3f));
-			// Destroys the SpriteRenderer component only; the burn sprite GameObject remains after
-			// shrinking to zero scale.
-			Destroy (this.burnSprite, 0.5f);
+			// The burn sprite is destroyed once it has shrunk.
+			Destroy (this.burnSprite.gameObject, 0.5f);
             game.board.displaySlotBurntDisapear(this);
             game.playSound(SoundManager.SOUND_ID.COOL_DOWN);
 		}

@@ -429,7 +429,11 @@ public class SlotMolds : MonoBehaviour
         molt.transform.GetComponent<Renderer>().sortingLayerName = "FX";
         // Refills if empty so listOfWaitingMolds[0] below always exists; the caller removes that
         // entry afterwards.
-        if (listOfWaitingMolds == null || listOfWaitingMolds.Count <= 0)
+        if (listOfWaitingMolds == null)
+        {
+            listOfWaitingMolds = new System.Collections.Generic.List<short>();
+        }
+        if (listOfWaitingMolds.Count <= 0)
         {
             if (Game.Instance.tournamentActive)
             {

@@ -154,7 +154,10 @@ public class buttonInventory : MonoBehaviour {
 						rejected = true;
 					}
 					if (!rejected) {
-						item.parent = null;
+						// The pillar keeps its slot as parent.
+						if (element.getId() != 37) {
+							item.parent = null;
+						}
 						useStone(item.GetComponent<Stone>(), slot.transform.position);
 					}
 				} else if (slot.isFree()) {

@@ -108,6 +108,46 @@ public class ForgeTests : GameTest
 		Assert.True(slot(26).isEmpty());
 	}
 
+	// Filled blade moulds above (8), left (13), right (15) and on both upper diagonals (7, 9) of 14, two
+	// minerals below it (20, 26): the mould cast at 14 makes seven weapons that share six slots; the
+	// last weapon and the bonus mineral take other empty slots.
+	[Fact]
+	public void AMouldAmongFiveFilledOnesMakesSevenWeaponsThatAllFindASlot()
+	{
+		play();
+		foreach (int at in new[] { 7, 8, 9, 13, 15 })
+		{
+			Molt part = Object.Instantiate(game.board.slotMolds.moldPrefab);
+			part.setType(0);
+			part.setNature(1);
+			slot(at).addElementDirect(part.transform);
+		}
+		launch(20, 26);
+		game.board.slotMolds.getCurrentMold().setType(0);
+		Player.Drag("slotMolds", "slot(Clone)#14");
+		Player.Wait(12f);
+		Assert.Equal(7, game.board.nbWeaponOnBoard());
+		Assert.Equal(1, game.board.nbMineralOnBoard());
+	}
+
+	// Two magic slots to place on a board with one free slot: the next day starts with that slot magic.
+	[Fact(Timeout = 30000)]
+	public async System.Threading.Tasks.Task MagicSlotsOnANearlyFullBoardTakeWhatIsFree()
+	{
+		await System.Threading.Tasks.Task.Run(() =>
+		{
+			play(false);
+			Blacksmith.Instance.addSkillLevel(2, 2);
+			launch(Enumerable.Range(0, 29).ToArray());
+			game.displayRecap(0f);
+			Player.Wait(10f);
+			Player.Click("recap(Clone)/btNext");
+			Player.Wait(5f);
+			Assert.Contains("Day 2", text("village/dayValue"));
+			Assert.Equal(new[] { 29 }, Enumerable.Range(0, 30).Where(i => slot(i).isMagic()));
+		});
+	}
+
 	[Fact]
 	public void TheSquireRefusesAnAxeThatAGuardTakes()
 	{

@@ -251,11 +251,16 @@ public class ShopTests : GameTest
 	public void TheAnvilHalvesPricesAndRaisesSales()
 	{
 		startAtShopLevel(100);
-		inventory.setItemQte(27, 1);
+		inventory.setItemQte(27, 2);
 		openShopFromVillage();
-		Player.Click(INV + "tabBoosters");
-		Player.Wait(1f);
-		tap(INV + "inventorySlot(Clone)/booster(Clone)#2", "btUse");
+		// A second anvil the same day leaves the prices as the first made them.
+		for (int i = 0; i < 2; i++)
+		{
+			Player.Click(INV + "tabBoosters");
+			Player.Wait(1f);
+			tap(INV + "inventorySlot(Clone)/booster(Clone)#2", "btUse");
+		}
+		Assert.Equal(0, inventory.getItemQte(27));
 		Assert.Equal(9.85f, cameraX, 2);
 		Assert.Equal("15", text(INV + "shopSlot/price"));
 		Assert.Equal("60", text(INV + "shopSlot(Clone)/price#1"));
