@@ -59,8 +59,8 @@ public class BossDragon : MonoBehaviour
     {
         fireSizeMaxTarget = 3.0f;
         yVelocityTarget = -10f;
-        // The fire shuts itself off after one second; calling again starts another timer, and the
-        // earlier timer can stop the new fire early.
+        // The fire shuts itself off after one second; calling again restarts that timer.
+        StopAllCoroutines();
         StartCoroutine(waitAndStopFire());
         iTween.MoveTo(this.gameObject, iTween.Hash(new object[] { "x", pXPosition, "time", 0.2f }));
        

@@ -1162,9 +1162,10 @@ public class Game : MonoBehaviour
 
         if (!recapMode)
         {
-            // recapMode is set before saveGame. saveGame skips while the recap is active.
-            recapMode = true;
+            // The day is saved, to the cloud too, before recapMode is set: saveGame skips while the
+            // recap is active.
             saveGame(true);
+            recapMode = true;
             if (!gameIsOver())
             {
                 displayTextMessage(LanguageManager.Instance.getString("day_completed"), 60);
@@ -2022,7 +2023,9 @@ public class Game : MonoBehaviour
         // of frame before taking the screenshot.
         screenTex.ReadPixels(new Rect(pLeft, pTop, pWidth, pHeight), 0, 0);
         screenTex.Apply();
-        return screenTex.EncodeToPNG();
+        byte[] png = screenTex.EncodeToPNG();
+        Destroy(screenTex);
+        return png;
     }
 
     public IEnumerator takeScreenshotToFacebook(buttonScreenFacebook pButton, string pText, int pLeft, int pTop, int pWidth, int pHeight)

@@ -204,7 +204,7 @@ public class PlayerInfo
 		if (onWarningDisplayed) {
 			SplashScene splashScene = Camera.main.GetComponent<SplashScene> ();
 			if (splashScene != null) {
-				splashScene.cloudCheckOk.gameObject.SetActive (true);
+				splashScene.cloudCheckBad.gameObject.SetActive (true);
 			}
 			initData ();
 		}

@@ -247,11 +247,10 @@ public class Session : MonoBehaviour
         {
             int length = pNpcsIdForced.Length;
             // Forced ids are placed in order from slot 0. More than three ids would overflow the
-            // three-slot array. createNpc is passed true and meetNpc is called again, so each
-            // forced visitor is counted twice.
+            // three-slot array. Each forced visitor is counted once, by meetNpc.
             for (int i = 0; i < length; i++)
             {   
-                this.NpcsDisplayed[i] = this.createNpc(pNpcsIdForced[i], true);
+                this.NpcsDisplayed[i] = this.createNpc(pNpcsIdForced[i], false);
                 Blacksmith.Instance.meetNpc(this.NpcsDisplayed[i]);
             }
         }
@@ -290,7 +289,7 @@ public class Session : MonoBehaviour
         }
         else if (this.id % 50 == 0)
         {
-            this.NpcsDisplayed[0] = this.createNpc(22, true);
+            this.NpcsDisplayed[0] = this.createNpc(22, false);
             this.bossId = 22;
             Blacksmith.Instance.meetNpc(this.NpcsDisplayed[0]);
             this.encounterRisk = 0;
@@ -304,7 +303,7 @@ public class Session : MonoBehaviour
             // schedule.
             if (UnityEngine.Random.Range(0, 100) < 40)
             {
-                this.NpcsDisplayed[0] = this.createNpc(23, null, (short)UnityEngine.Random.Range(0, 3), true);
+                this.NpcsDisplayed[0] = this.createNpc(23, null, (short)UnityEngine.Random.Range(0, 3), false);
                 Blacksmith.Instance.meetNpc(this.NpcsDisplayed[0]);
             }
             else
@@ -328,7 +327,7 @@ public class Session : MonoBehaviour
                 {
                     listOfBossePossible.Shuffle();
                     this.bossId = listOfBossePossible[0];
-                    this.NpcsDisplayed[0] = this.createNpc(this.bossId, true);
+                    this.NpcsDisplayed[0] = this.createNpc(this.bossId, false);
                     Blacksmith.Instance.meetNpc(this.NpcsDisplayed[0]);
                 }
                 else
@@ -426,7 +425,7 @@ public class Session : MonoBehaviour
         // empty.
         for (int i = 2; i >= 0 && i < this.listOfWaitingNpcId.Count; i--)
         {
-            npc = this.createNpc(this.listOfWaitingNpcId[i], true);
+            npc = this.createNpc(this.listOfWaitingNpcId[i], false);
             Blacksmith.Instance.meetNpc(npc);
             this.NpcsDisplayed[i] = npc;
             // Remove takes the first equal value, not the index. Duplicate ids could remove an
@@ -843,10 +842,10 @@ public class Session : MonoBehaviour
                 game.undo();
             }
         }
-        else if (this.currentTutoState == 13)
+        else if (this.currentTutoState == 13 && this.NpcsDisplayed[2] == null)
         {
-            // Runs on every check while the state is 13, creating a new visitor in slot 2 each
-            // time.
+            // The first check while the state is 13 brings the visitor of slot 2; later checks
+            // keep him.
             this.NpcsDisplayed[2] = this.createNpc(2, true);
             this.updateNpcsPosition();
         }
@@ -1049,9 +1048,16 @@ public class Session : MonoBehaviour
 		{
 			return -1;
 		}	
-		// Returns a count-based index, not a slot index. If bosses or adventurers occupy slots,
-		// the index may point to one of them or to an empty slot.
-		return UnityEngine.Random.Range(0, nbNpc);
+		// A random one of those visitors, returned as his slot index.
+		int rank = UnityEngine.Random.Range(0, nbNpc);
+		for (int i = 0; i < 3; i++)
+		{
+			if (this.NpcsDisplayed[i] != null && !this.NpcsDisplayed[i].isBoss && !this.NpcsDisplayed[i].isAdventurer && rank-- == 0)
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 
@@ -1356,9 +1362,8 @@ public class Session : MonoBehaviour
 
 	public string		getSessionLenght(int pId)
 	{
-		// This uses pId % 4, not the season length, and season is seasonId - 1. The parts do not
-		// follow the same scale as getSessionName.
-		int session = pId % 4;
+		// Season is seasonId - 1, so the parts do not follow the same scale as getSessionName.
+		int session = pId % NB_SESSION_PER_SEASON;
 		int year = pId / (4 * NB_SESSION_PER_SEASON);
         int season = this.seasonId-1;
 

@@ -7,7 +7,7 @@ public class buttonChallengeWeaponFacebook : MonoBehaviour {
   
   void OnMouseUpAsButton() {
 
-    // Any non-null login result, including a cancelled one, goes on to the challenge.
+    // The challenge goes on once the login succeeds.
     if (!FB.IsLoggedIn) {
       FB.LogInWithReadPermissions(new List<string>(){"email"}, loginCallBack);
     } else {
@@ -16,7 +16,7 @@ public class buttonChallengeWeaponFacebook : MonoBehaviour {
   }
 
   private void loginCallBack(ILoginResult result) {
-    if (result != null) {
+    if (result != null && FB.IsLoggedIn) {
       this.challengeToFacebook();
     }
   }

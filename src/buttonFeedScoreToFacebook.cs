@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class buttonFeedScoreToFacebook : MonoBehaviour {
   void OnMouseUpAsButton() {
-    // Any non-null login result, even a cancelled one, goes on to post the score.
+    // The score is posted once the login succeeds.
     if (!FB.IsLoggedIn) {
       FB.LogInWithReadPermissions(new List<string>(){"email"}, loginCallBack);
     } else {
@@ -27,7 +27,7 @@ public class buttonFeedScoreToFacebook : MonoBehaviour {
   }
   
   private void loginCallBack(ILoginResult result) {
-    if (result != null) {
+    if (result != null && FB.IsLoggedIn) {
       this.feedToFacebook();
     }
   }

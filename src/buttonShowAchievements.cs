@@ -7,12 +7,14 @@ public class buttonShowAchievements : MonoBehaviour {
 
   void OnMouseUpAsButton() {
     if (!Social.localUser.authenticated) {
-      // The user may be prompted to sign in
+      // The user may be prompted to sign in; the achievements show once signed in.
       Social.localUser.Authenticate((bool success) => {
+        if (success) {
+          Social.ShowAchievementsUI();
+        }
       });
+    } else {
+      Social.ShowAchievementsUI();
     }
-
-    // Runs straight after the sign-in request, without waiting for its callback.
-    Social.ShowAchievementsUI();
   }
 }

@@ -77,8 +77,14 @@ public class DayEndTests : GameTest
 	[Fact]
 	public void TheRecapCountsEachCustomersXpAndScoreAndLevelsUp()
 	{
+		PlayerInfo.Instance.hasLogOnGooglePlayGameService();
+		Social.localUser.Authenticate(ok => { });
 		int score = sellAndSendAway();
+		int gold = Blacksmith.Instance.getGold();
 		Player.Wait(6f);
+		// The day's end is saved to the cloud as the recap comes.
+		string cloud = System.IO.File.ReadAllText(System.IO.Path.Combine(PlayerPrefs.Folder, "cloud", "blacksmith_autosave.sav"));
+		Assert.Equal(gold, SimpleJSON.JSON.Parse(cloud)["blacksmithData"]["gold"].AsInt);
 
 		Assert.Equal(13.85f, Camera.main.transform.position.y, 2);
 		Assert.StartsWith("Guard", text(Row + "npcName#0"));

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's Component, Behaviour and MonoBehaviour (Invoke, InvokeRepeating, CancelInvoke,
-// StartCoroutine) and for the coroutine types Coroutine, YieldInstruction, WaitForSeconds and WaitForEndOfFrame.
+// StartCoroutine, StopAllCoroutines) and for the coroutine types Coroutine, YieldInstruction, WaitForSeconds and WaitForEndOfFrame.
 // The scheduling itself is in Engine.
 using System.Collections;
 
@@ -39,6 +39,7 @@ namespace UnityEngine
 
 		// Runs the routine at once up to its first yield; nothing happens on an inactive object.
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public void StopAllCoroutines() { Engine.StopRoutines(this); }
 	}
 
 	public class YieldInstruction { }

@@ -269,7 +269,7 @@ namespace UnityEngine
 			routines.RemoveAll(c => c.done);
 		}
 
-		static void StopRoutines(MonoBehaviour mb) { foreach (Coroutine c in routines) if ((object)c.owner == mb) c.done = true; }
+		internal static void StopRoutines(MonoBehaviour mb) { foreach (Coroutine c in routines) if ((object)c.owner == mb) c.done = true; }
 
 		// ---------------------------------------------------------------- destroy
 		internal static void Doom(Object obj, float delay)
