@@ -20,7 +20,8 @@ public class SlotMolds : MonoBehaviour
 
 	private float nextDragMvt;
 
-    private System.Collections.Generic.List<short> listOfWaitingMolds;
+    // Made at once: the fill methods add to it even when initForTournament was the first init.
+    private System.Collections.Generic.List<short> listOfWaitingMolds = new System.Collections.Generic.List<short>();
 
 	/// <summary>
 	/// Hidden until one of the init overloads runs, so no input reaches it before the queue exists.
@@ -429,11 +430,7 @@ public class SlotMolds : MonoBehaviour
         molt.transform.GetComponent<Renderer>().sortingLayerName = "FX";
         // Refills if empty so listOfWaitingMolds[0] below always exists; the caller removes that
         // entry afterwards.
-        if (listOfWaitingMolds == null)
-        {
-            listOfWaitingMolds = new System.Collections.Generic.List<short>();
-        }
-        if (listOfWaitingMolds.Count <= 0)
+        if (listOfWaitingMolds == null || listOfWaitingMolds.Count <= 0)
         {
             if (Game.Instance.tournamentActive)
             {
