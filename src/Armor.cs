@@ -6,7 +6,7 @@ public class Armor : MonoBehaviour
 
 	private void Awake()
 	{
-		weapon = base.GetComponent<Weapon>();
+		weapon = GetComponent<Weapon>();
 	}
 
 	/// <summary>
@@ -14,7 +14,7 @@ public class Armor : MonoBehaviour
 	/// </summary>
 	public void setParts(Slot pSlot1, Slot pSlot2, Slot pSlot3)
 	{
-		weapon.setQuality(pSlot1, pSlot2, pSlot3, Constants.WEAPON_ID.ARMOR);
+		weapon.setQuality(pSlot1, pSlot2, pSlot3, Constants.WEAPON_ID.Armor);
 		if (pSlot1.getMolt().getType() == 0)
 		{
 			setBlade(pSlot1.getMolt().getNature());

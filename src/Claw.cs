@@ -6,7 +6,7 @@ public class Claw : MonoBehaviour
 
 	private void Awake()
 	{
-		weapon = base.GetComponent<Weapon>();
+		weapon = GetComponent<Weapon>();
 	}
 
 	/// <summary>
@@ -14,7 +14,7 @@ public class Claw : MonoBehaviour
 	/// </summary>
 	public void setParts(Slot pSlot1, Slot pSlot2, Slot pSlot3)
 	{
-		weapon.setQuality(pSlot1, pSlot2, pSlot3, Constants.WEAPON_ID.CLAW);
+		weapon.setQuality(pSlot1, pSlot2, pSlot3, Constants.WEAPON_ID.Claw);
 		setNature(pSlot1.getMolt().getNature(), pSlot2.getMolt().getNature(), pSlot3.getMolt().getNature());
 	}
 

@@ -59,18 +59,7 @@ public static class Constants
 		Claw = 6,
 		ShieldBlade = 7,
 		Shield = 8,
-		Sword = 9,
-
-		ARMOR = Armor,
-		SPEAR = Spear,
-		STICK = Stick,
-		AXE = Axe,
-		SHOVEL = Shovel,
-		MACE = Mace,
-		CLAW = Claw,
-		SHIELDBLADE = ShieldBlade,
-		SHIELD = Shield,
-		SWORD = Sword
+		Sword = 9
 	}
 
 	// Magic types of a weapon; 0 means no magic.
