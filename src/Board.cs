@@ -85,7 +85,7 @@ public class Board : MonoBehaviour {
 				// this class runs up to numberOfSlots and every neighbour lookup relies on
 				// numberOfColumn.
 				this.numberOfSlots = (short)(this.numberOfLine * this.numberOfColumn);
-				this.slots = new Slot [(int)this.numberOfSlots];
+				this.slots = new Slot [this.numberOfSlots];
 				this.slotsInit ();
 				// There are four fusion feedback effects, picked by how many fusions have chained.
 				// checkMineralFusion reads this array at index chain count minus one.
@@ -103,7 +103,7 @@ public class Board : MonoBehaviour {
 				// Skill 4 picks the board background. A level of n uses bgLevel[n - 1], so level 0
 				// keeps the default sprite.
 				if (Blacksmith.Instance.getSkillLevel (4) > 0) {
-						this.updateBoardBG ((short)Blacksmith.Instance.getSkillLevel (4));
+						this.updateBoardBG (Blacksmith.Instance.getSkillLevel (4));
 				}
 				//Do not fill board with save if tuto isn't done.
 				if (this.game.session.hasDoneTuto ()) {
@@ -131,7 +131,7 @@ public class Board : MonoBehaviour {
 				float lRatioBoard = (float)this.numberOfColumn / 6f;
 				for (int i = 0; i < this.numberOfLine; i++) {
 						for (int j = 0; j < this.numberOfColumn; j++) {
-								lSlotTmp = (Slot)Instantiate (this.SlotPrefab);
+								lSlotTmp = Instantiate (this.SlotPrefab);
 								lPosX = j;
 
 								//Adjust for SP Board
@@ -183,11 +183,11 @@ public class Board : MonoBehaviour {
 								// BOX_TYPE comes from the "type" field, which here does not mean
 								// element or weapon.
 								if (lNode ["board"] ["elements"] [i] ["box"] != null) {
-										lNewElement = Camera.main.GetComponent<ItemManager> ().getNewItem (48);
+										lNewElement = Camera.main.GetComponent<ItemManager> ().getNewItem ((int)Element.Item.BOX_LEVEL_UP);
 										this.slots [i].addElement (lNewElement.transform);
 										// The sorting order is set to the slot index, so boxes
 										// lower on the board draw over the ones above them.
-										lNewElement.transform.GetComponent<Renderer> ().sortingOrder = (int)this.slots [i].getIndex ();
+										lNewElement.transform.GetComponent<Renderer> ().sortingOrder = this.slots [i].getIndex ();
 										lNewElement.GetComponent<Box> ().Init ((Constants.BOX_TYPE)lNode ["board"] ["elements"] [i] ["type"].AsInt);
 								} else if (lNode ["board"] ["elements"] [i] ["type"].AsInt == 1) {
 										// Elements with id 14 or 10 are left out when a board is
@@ -311,7 +311,7 @@ public class Board : MonoBehaviour {
 		}
 
 		public int getValueOfAllElements () {
-				int val = 0;
+				int lValue = 0;
 				Element lElement;
 				Slot lSlot;
 				string[] lItemInfo;
@@ -326,12 +326,12 @@ public class Board : MonoBehaviour {
 								if (lElement != null && lSlot.getMolt () == null) {
 										ItemsDataBase.Instance.itemsCarac.TryGetValue (lElement.getId ().ToString (), out lItemInfo);
 										if (lItemInfo != null) {
-												val += int.Parse (lItemInfo [3]);
+												lValue += int.Parse (lItemInfo [3]);
 										}
 								}
 						}
 				}
-				return val;
+				return lValue;
 		}
 
 		public int nbMineralOnBoard () {
@@ -354,7 +354,7 @@ public class Board : MonoBehaviour {
 				return nb;
 		}
 
-		public int getAllBoxes () {
+		public int nbBoxOnBoard () {
 				int total = 0;
 				Slot lSlot;
 				for (int i = 0; i < this.numberOfSlots; i++) {
@@ -405,9 +405,9 @@ public class Board : MonoBehaviour {
 				// listOfSlot[i] is indexed with no check.
 				for (int i = 0 ; i < pMaxBox; i++) {
 					Slot lSlotTmp = listOfSlot[i];
-					lElement = lItemManager.getNewItem (48);
+					lElement = lItemManager.getNewItem ((int)Element.Item.BOX_LEVEL_UP);
 					lSlotTmp.addElement (lElement.transform);
-					lElement.transform.GetComponent<Renderer> ().sortingOrder = (int)lSlotTmp.getIndex();
+					lElement.transform.GetComponent<Renderer> ().sortingOrder = lSlotTmp.getIndex();
 					lElement.GetComponent<Box> ().Init ();
 					this.game.playSound (SoundManager.SOUND_ID.CREATE_GEM);
 					iTween.MoveFrom (lElement.gameObject, iTween.Hash ("y", 8f, "time", 0.9f, "easeType", "easeOutBounce"));
@@ -495,7 +495,7 @@ public class Board : MonoBehaviour {
 						for (int i = lAlreayMagic; i < Blacksmith.Instance.getNumberOfMagicSlots () && Array.Exists (this.slots, lFreeSlot => !lFreeSlot.isMagic () && lFreeSlot.isFree ()); i++) {
 								// Random slots are tried until enough free, non magic ones are
 								// found. A failed try undoes the i++ with i--.
-								lNewRand = UnityEngine.Random.Range (0, (int)this.numberOfSlots);
+								lNewRand = UnityEngine.Random.Range (0, this.numberOfSlots);
 								lSlot = this.slots [lNewRand];
 								if (!lSlot.isMagic () && lSlot.isFree ()) {
 										lSlot.setMagic (true);
@@ -588,13 +588,13 @@ public class Board : MonoBehaviour {
 
 		public void freezeInCornerForTournament () {
 				List<Slot> lListOfSlot = new List<Slot> ();
-				lListOfSlot.Add (this.getSlot ((short)0, (short)0));
-				lListOfSlot.Add (this.getSlot ((short)0, (short)(this.numberOfColumn - 1)));
+				lListOfSlot.Add (this.getSlot (0, 0));
+				lListOfSlot.Add (this.getSlot (0, (short)(this.numberOfColumn - 1)));
 				lListOfSlot.Add (this.getSlot ((short)(this.numberOfLine - 1), (short)(this.numberOfColumn - 1)));
-				lListOfSlot.Add (this.getSlot ((short)(this.numberOfLine - 1), (short)0));
+				lListOfSlot.Add (this.getSlot ((short)(this.numberOfLine - 1), 0));
 				// The fixed slots (2, 2) and (2, 3) need at least 3 lines and 4 columns.
-				lListOfSlot.Add (this.getSlot ((short)2, (short)2));
-				lListOfSlot.Add (this.getSlot ((short)2, (short)3));
+				lListOfSlot.Add (this.getSlot (2, 2));
+				lListOfSlot.Add (this.getSlot (2, 3));
 				foreach (Slot lSlot in lListOfSlot) {
 						lSlot.setFreeze (true);
 				}
@@ -624,30 +624,30 @@ public class Board : MonoBehaviour {
 								// These fixed coordinates match the league board sizes set in
 								// Awake: 5 by 5 for GOLD and 5 by 6 for NETHERIUM. IRON gets no
 								// boxes.
-								lListOfSlot.Add (this.getSlot ((short)4, (short)4));
-								lListOfSlot.Add (this.getSlot ((short)0, (short)4));
-								lListOfSlot.Add (this.getSlot ((short)4, (short)0));
-								lListOfSlot.Add (this.getSlot ((short)0, (short)0));
-								lListOfSlot.Add (this.getSlot ((short)2, (short)2));
+								lListOfSlot.Add (this.getSlot (4, 4));
+								lListOfSlot.Add (this.getSlot (0, 4));
+								lListOfSlot.Add (this.getSlot (4, 0));
+								lListOfSlot.Add (this.getSlot (0, 0));
+								lListOfSlot.Add (this.getSlot (2, 2));
 								break;
 						case Constants.LEAGUE_ID.NETHERIUM:
-								lListOfSlot.Add (this.getSlot ((short)0, (short)1));
-								lListOfSlot.Add (this.getSlot ((short)1, (short)0));
-								lListOfSlot.Add (this.getSlot ((short)3, (short)5));
-								lListOfSlot.Add (this.getSlot ((short)4, (short)4));
-								lListOfSlot.Add (this.getSlot ((short)1, (short)5));
-								lListOfSlot.Add (this.getSlot ((short)0, (short)4));
-								lListOfSlot.Add (this.getSlot ((short)3, (short)0));
-								lListOfSlot.Add (this.getSlot ((short)4, (short)1));
+								lListOfSlot.Add (this.getSlot (0, 1));
+								lListOfSlot.Add (this.getSlot (1, 0));
+								lListOfSlot.Add (this.getSlot (3, 5));
+								lListOfSlot.Add (this.getSlot (4, 4));
+								lListOfSlot.Add (this.getSlot (1, 5));
+								lListOfSlot.Add (this.getSlot (0, 4));
+								lListOfSlot.Add (this.getSlot (3, 0));
+								lListOfSlot.Add (this.getSlot (4, 1));
 								break;
 				}
 				Element lElement;
 				ItemManager lItemManager = Camera.main.GetComponent<ItemManager> ();
 				foreach (Slot lSlot in lListOfSlot) {
-						lElement = lItemManager.getNewItem (48);
+						lElement = lItemManager.getNewItem ((int)Element.Item.BOX_LEVEL_UP);
 						lElement.GetComponent<Box> ().Init ();
 						lSlot.addElement (lElement.transform);
-						lElement.transform.GetComponent<Renderer> ().sortingOrder = (int)lSlot.getIndex();
+						lElement.transform.GetComponent<Renderer> ().sortingOrder = lSlot.getIndex();
 				}
 
 		}
@@ -655,12 +655,12 @@ public class Board : MonoBehaviour {
 		public void placeMineralForTournamentOre () {
 				Mineral lMineral;
 				List<Slot> lListOfSlot = new List<Slot> ();
-				lListOfSlot.Add (this.getSlot ((short)0, (short)0));
+				lListOfSlot.Add (this.getSlot (0, 0));
 				// Coordinate (4, 4) needs a board of at least 5 by 5.
-				lListOfSlot.Add (this.getSlot ((short)4, (short)4));
-				lListOfSlot.Add (this.getSlot ((short)0, (short)4));
-				lListOfSlot.Add (this.getSlot ((short)4, (short)0));
-				lListOfSlot.Add (this.getSlot ((short)2, (short)2));
+				lListOfSlot.Add (this.getSlot (4, 4));
+				lListOfSlot.Add (this.getSlot (0, 4));
+				lListOfSlot.Add (this.getSlot (4, 0));
+				lListOfSlot.Add (this.getSlot (2, 2));
 				foreach (Slot lSlot in lListOfSlot) {
 						lMineral = GameObjectPoolManager.getObject (this.mineralGun.mineralPrefab.gameObject).GetComponent <Mineral> ();
 						lMineral.setNature ((Int16)UnityEngine.Random.Range (1, 5));
@@ -671,10 +671,10 @@ public class Board : MonoBehaviour {
 		public void placeMineralForTournamentGold () {
 				Mineral lMineral;
 				List<Slot> lListOfSlot = new List<Slot> ();
-				lListOfSlot.Add (this.getSlot ((short)0, (short)0));
-				lListOfSlot.Add (this.getSlot ((short)4, (short)4));
-				lListOfSlot.Add (this.getSlot ((short)0, (short)4));
-				lListOfSlot.Add (this.getSlot ((short)4, (short)0));
+				lListOfSlot.Add (this.getSlot (0, 0));
+				lListOfSlot.Add (this.getSlot (4, 4));
+				lListOfSlot.Add (this.getSlot (0, 4));
+				lListOfSlot.Add (this.getSlot (4, 0));
 				foreach (Slot lSlot in lListOfSlot) {
 						lMineral = GameObjectPoolManager.getObject (this.mineralGun.mineralPrefab.gameObject).GetComponent <Mineral> ();
 						lMineral.setNature ((Int16)UnityEngine.Random.Range (1, 5));
@@ -685,7 +685,7 @@ public class Board : MonoBehaviour {
 				}
 
 				lListOfSlot = new List<Slot> ();
-				lListOfSlot.Add (this.getSlot ((short)2, (short)2));
+				lListOfSlot.Add (this.getSlot (2, 2));
 				foreach (Slot lSlot in lListOfSlot) {
 						lMineral = GameObjectPoolManager.getObject (this.mineralGun.mineralPrefab.gameObject).GetComponent <Mineral> ();
 						lMineral.setNature ((Int16)UnityEngine.Random.Range (1, 5));
@@ -696,18 +696,18 @@ public class Board : MonoBehaviour {
 		public void placeMineralForTournamentNetherium () {
 				Mineral lMineral;
 				foreach (Slot lSlot in new List<Slot>() {
-						this.getSlot ((short)0, (short)0),
-								this.getSlot ((short)0, (short)1),
-								this.getSlot ((short)1, (short)0),
-								this.getSlot ((short)4, (short)4),
-								this.getSlot ((short)3, (short)4),
-								this.getSlot ((short)4, (short)3),
-								this.getSlot ((short)0, (short)4),
-								this.getSlot ((short)1, (short)4),
-								this.getSlot ((short)0, (short)3),
-								this.getSlot ((short)4, (short)0),
-								this.getSlot ((short)3, (short)0),
-								this.getSlot ((short)4, (short)1)
+						this.getSlot (0, 0),
+								this.getSlot (0, 1),
+								this.getSlot (1, 0),
+								this.getSlot (4, 4),
+								this.getSlot (3, 4),
+								this.getSlot (4, 3),
+								this.getSlot (0, 4),
+								this.getSlot (1, 4),
+								this.getSlot (0, 3),
+								this.getSlot (4, 0),
+								this.getSlot (3, 0),
+								this.getSlot (4, 1)
 				}) {
 						lMineral = GameObjectPoolManager.getObject (this.mineralGun.mineralPrefab.gameObject).GetComponent <Mineral> ();
 						lMineral.setNature ((Int16)UnityEngine.Random.Range (1, 5));
@@ -1077,7 +1077,7 @@ public class Board : MonoBehaviour {
 						// At least two matching neighbours are needed, and nature 6 minerals never
 						// merge. The placed mineral goes up one nature and the others are absorbed
 						// into it, adding their magic.
-						if (lNbMineralSlot >= 2 && lNature < 6) {
+						if (lNbMineralSlot >= 2 && lNature < Constants.MINERAL_NATURE_MAX) {
 								lNbConsecutiveFusion++;
 
 								pSlot.getMineral ().setNature ((Int16)(lNature + 1));
@@ -1306,13 +1306,12 @@ public class Board : MonoBehaviour {
 		private Int16 checkAndAddMineralForMolt (ref ArrayList pAdjMineralSlot, Slot pSlotToTest, Slot[] slotsAdj) {
 				Int16 lReturnNature = -1;
 				Int16 lAwaitedNature = -1;
-				int lArrayLength = slotsAdj.Length;
 				// This returns -1 unless the tested slot holds a mineral with at least one same
 				// nature neighbour in the list. Only then are the slot and its matches added, each
 				// once.
 				if (pSlotToTest != null && pSlotToTest.isMineral ()) {
 						lReturnNature = pSlotToTest.getMineralNature ();
-						for (int i = 0; i < lArrayLength; i++) {
+						for (int i = 0; i < slotsAdj.Length; i++) {
 								if (slotsAdj [i] != null && slotsAdj [i].isMineral () && slotsAdj [i].getMineralNature () == lReturnNature) {
 										if (!pAdjMineralSlot.Contains (slotsAdj [i])) {
 												pAdjMineralSlot.Add (slotsAdj [i]);
@@ -1789,9 +1788,9 @@ public class Board : MonoBehaviour {
 				// which weapon is built.
 				switch (lTotTmp) {
 						case 3:
-								Claw lClaw1 = Instantiate (this.clawPrefab);
-								lClaw1.setParts (pSlot1, pSlot2, pSlot3);
-								return lClaw1.GetComponent<Weapon> ();
+								Claw lClaw = Instantiate (this.clawPrefab);
+								lClaw.setParts (pSlot1, pSlot2, pSlot3);
+								return lClaw.GetComponent<Weapon> ();
 
 						case 300:
 								Shield lShield = Instantiate (this.shieldPrefab);

@@ -63,7 +63,7 @@ public class Box : Element
         {
             // Support npc with id 6 shows a sausage sprite instead of the scroll; the type stays
             // SCROLL.
-            if(Game.Instance.TournamentView.supportNpc.getId() != 6)
+            if(Game.Instance.TournamentView.supportNpc.getId() != (int)Constants.NPC_ID.BOSS_SAUSAGE)
                 GetComponent<SpriteRenderer>().sprite = scrollSprite;
             else
                 GetComponent<SpriteRenderer>().sprite = sausageSprite;

@@ -272,14 +272,14 @@ public class Slot : MonoBehaviour {
 		// The burn sprite, boss hazard and burn effect are created only on the transition into
 		// burnt; re-burning an already burnt slot only updates the count.
 		if (this.burnSprite==null && pNbTurn > 0) {
-			this.burnSprite = (SpriteRenderer) Instantiate (game.board.slotBurn);
+			this.burnSprite = Instantiate (game.board.slotBurn);
 			this.burnSprite.transform.parent = this.transform;
 			this.burnSprite.transform.localPosition = new Vector3(0, 0, 0);
 			this.updateColorBurn ();
 			// On boss 6 outside tournaments an empty slot that starts burning gets a Sausage,
 			// unless an element is already on its way.
-			if (this.isEmpty() && game.session.getBossId()==6 && !isWaitingForElement && !game.tournamentActive) {
-				Sausage sausage = ((Sausage) Instantiate(game.board.sausagePrefab));
+			if (this.isEmpty() && game.session.getBossId()==(int)Constants.NPC_ID.BOSS_SAUSAGE && !isWaitingForElement && !game.tournamentActive) {
+				Sausage sausage = Instantiate(game.board.sausagePrefab);
 				addElement(sausage.transform);
 				sausage.init(game.session.getNpcPosition(0));
 			}
@@ -351,7 +351,7 @@ public class Slot : MonoBehaviour {
 			this.magic = pMagic;
 			this.updateDisplay ();
 			if (this.magic) {
-				this.magicParticleSystem = (ParticleSystem)Instantiate (game.board.magicParticleSystem);
+				this.magicParticleSystem = Instantiate (game.board.magicParticleSystem);
 				this.magicParticleSystem.transform.position = this.transform.position;
 				this.magicParticleSystem.transform.parent = this.transform;
 			} else {
@@ -518,8 +518,8 @@ public class Slot : MonoBehaviour {
 			this.element = null;
 			isAddingElement = false;
 			// On boss 6 a burnt slot refills with a Sausage when cleared, except for undo.
-			if(!pForUndo && this.isBurnt() &&  game.session.getBossId()==6 && !game.tournamentActive){
-				Sausage sausage = ((Sausage) Instantiate(game.board.sausagePrefab));
+			if(!pForUndo && this.isBurnt() &&  game.session.getBossId()==(int)Constants.NPC_ID.BOSS_SAUSAGE && !game.tournamentActive){
+				Sausage sausage = Instantiate(game.board.sausagePrefab);
 				addElement(sausage.transform);
 				sausage.init(game.session.getNpcPosition(0));
 			}

@@ -507,9 +507,9 @@ public class TournamentView : MonoBehaviour {
 		if (supportNpc.getId () == 12) 
 		{
 			// Gold is counted per box still on the board, before the weapons are removed.
-			int nbBoxPresent = Game.Instance.board.getAllBoxes();
+			int nbBoxPresent = Game.Instance.board.nbBoxOnBoard();
 			
-			addNpcGold(nbBoxPresent * npcBonus * (int) npcSatisfaction);
+			addNpcGold(nbBoxPresent * npcBonus * npcSatisfaction);
 		}
 
 		// delete all slot
