@@ -26,7 +26,7 @@ public class Npc : MonoBehaviour {
 
 	protected Animator animator;
 
-	private NpcWantedWeapon wantedWeaponId;
+	private NpcWantedWeapon npcWantedWeapon;
 
 	private BubbleWeapon bubbleWeapon;
 	private short bubbleWeaponDisplayedIndex;
@@ -103,8 +103,8 @@ public class Npc : MonoBehaviour {
 			this.GetComponent<BoxCollider2D> ().enabled = false;
 		}
         else if (isHero && !game.isDuringRecap()) {
-			if (isBoss && id == 6) {
-				this.bubbleWeapon = (BubbleWeapon)Instantiate (game.bubbleWeaponPrefab);
+			if (isBoss && id == (int)Constants.NPC_ID.BOSS_SAUSAGE) {
+				this.bubbleWeapon = Instantiate (game.bubbleWeaponPrefab);
 				bubbleWeapon.init (game.board.sausagePrefab.GetComponent<Sausage> ().cookedSprite);
 				this.bubbleWeapon.transform.parent = transform;
 				this.bubbleWeapon.transform.localPosition = new Vector3 (0, 0.2f, 0);
@@ -117,9 +117,9 @@ public class Npc : MonoBehaviour {
 			} else if (wantedWeapon != null && wantedWeapon.nature > 0) {
 				NpcWantedWeapon newWantedWeapon = wantedWeapon;
 				
-				this.wantedWeaponId = newWantedWeapon;
+				this.npcWantedWeapon = newWantedWeapon;
 
-				this.bubbleWeapon = (BubbleWeapon)Instantiate (game.bubbleWeaponPrefab);
+				this.bubbleWeapon = Instantiate (game.bubbleWeaponPrefab);
 				bubbleWeapon.init (newWantedWeapon);
 				this.bubbleWeapon.transform.parent = this.transform;
 				this.bubbleWeapon.transform.localPosition = new Vector3 (0, 0.2f, 0);
@@ -141,7 +141,7 @@ public class Npc : MonoBehaviour {
 			}
 		} else if (isAdventurer && !game.isDuringRecap()) {
             this.GetComponent<Adventurer>().setWantedWeaponStat(pWeaponAdventurerStat);
-			this.bubbleWeapon = (BubbleWeapon)Instantiate (game.bubbleWeaponPrefab);
+			this.bubbleWeapon = Instantiate (game.bubbleWeaponPrefab);
 			bubbleWeapon.init (this.GetComponent<Adventurer> ().getCaracSprite (pWeaponAdventurerStat));
 			this.bubbleWeapon.transform.parent = this.transform;
 			this.bubbleWeapon.transform.localPosition = new Vector3 (0, 0.2f, 0);
@@ -162,7 +162,7 @@ public class Npc : MonoBehaviour {
 	public void init(short pId, short pDifficulty) {
 		this.id = pId;
         this.difficultyModifier = pDifficulty;
-		if (this.id == 23) {//Hermit has no special weapon asked
+		if (this.id == (int)Constants.NPC_ID.ADVENTURER) {//Hermit has no special weapon asked
 			this.init (pId, pDifficulty, null, (short) UnityEngine.Random.Range(0, 3));
 		} else if(this.id > 1){//do not count Hobbit
 			this.init (pId, pDifficulty, this.createWatendWeapon (), 0);
@@ -192,7 +192,7 @@ public class Npc : MonoBehaviour {
 				this.hasLeft = true;
 				return true;
 			}
-			else if(this.id == 20 && Mathf.Abs(this.nbTurn % 20) == 2) {
+			else if(this.id == (int)Constants.NPC_ID.BOSS_DRAGON && Mathf.Abs(this.nbTurn % 20) == 2) {
 				//Dragons fire
 				this.playAnim("attack");
 				short colToBurn = (short) UnityEngine.Random.Range(0, game.board.getColumnNumber());
@@ -285,7 +285,7 @@ public class Npc : MonoBehaviour {
 		// zero or go negative, lowering non-boss caps.
 		if(!this.isBoss || sessionId > 50){
 			//Difficulty with session
-			int multiplicator =((int)sessionId - 50) / 5 + 1;
+			int multiplicator =(sessionId - 50) / 5 + 1;
 			if(maxMagic > 0){
 				maxMagic += (short)(multiplicator * 2);
 				if(maxMagic > 100){
@@ -327,7 +327,7 @@ public class Npc : MonoBehaviour {
 					if (game.isDiplayingMyWeaponPopup (this)) {
 						game.hideBubbleWeaponPopup (this);
 					} else if (!game.isDiplayingPopup ()) {
-						game.displayBubbleWeaponPopup (this, wantedWeaponId);
+						game.displayBubbleWeaponPopup (this, npcWantedWeapon);
 					}
 				}
 			}
@@ -424,7 +424,7 @@ public class Npc : MonoBehaviour {
 			game.playSound(SoundManager.SOUND_ID.NPC_LEAVE_BAD);
 			displayDynamicTextBubbleMessage (LanguageManager.Instance.getString ("message_leave_bad"));
 		} else if (isBoss) {
-			addSatisfaction ( (short) 1);
+			addSatisfaction (1);
 		}
 	}
 	public short getDifficultyModifier() {
@@ -441,7 +441,7 @@ public class Npc : MonoBehaviour {
 	}
 
 	private void validWeapon(NpcWantedWeapon pWeapon) {
-		wantedWeaponId = null;
+		npcWantedWeapon = null;
 		playAnim ("good");
 		leave ();
 	}
@@ -578,21 +578,21 @@ public class Npc : MonoBehaviour {
 			sellWeapon (pWeapon);
 			leave ();
 			return true;
-		} else if (wantedWeaponId != null) {
+		} else if (npcWantedWeapon != null) {
 			//Check if weapon correspond to wanted weapon (cmp equal & if nature is superior)
-			if ((pWeapon.getNpcWantedWeapon().compare (wantedWeaponId) ) 
-				|| ((pWeapon.isDiscount() && !isBoss) || pWeapon.isLegendary ()) && pWeapon.getNpcWantedWeapon().id == wantedWeaponId.id) {
+			if ((pWeapon.getNpcWantedWeapon().compare (npcWantedWeapon) ) 
+				|| ((pWeapon.isDiscount() && !isBoss) || pWeapon.isLegendary ()) && pWeapon.getNpcWantedWeapon().id == npcWantedWeapon.id) {
 				sellWeapon (pWeapon);
-				validWeapon (wantedWeaponId);
+				validWeapon (npcWantedWeapon);
 				return true;
 			} else {
 				playAnim ("bad");
 				game.playSound (SoundManager.SOUND_ID.SELL_FAIL);
-				if (pWeapon.getNpcWantedWeapon ().id != wantedWeaponId.id) {
+				if (pWeapon.getNpcWantedWeapon ().id != npcWantedWeapon.id) {
 					displayDynamicTextBubbleMessage (LanguageManager.Instance.getString ("message_bad_type"));
-				} else if (!pWeapon.getNpcWantedWeapon ().getNatureValid (wantedWeaponId)) {
+				} else if (!pWeapon.getNpcWantedWeapon ().getNatureValid (npcWantedWeapon)) {
 					displayDynamicTextBubbleMessage (LanguageManager.Instance.getString ("message_bad_quality"));
-				} else if (!pWeapon.getNpcWantedWeapon ().getMagicValid (wantedWeaponId)) {
+				} else if (!pWeapon.getNpcWantedWeapon ().getMagicValid (npcWantedWeapon)) {
 					displayDynamicTextBubbleMessage (LanguageManager.Instance.getString ("message_bad_magic"));
 				} else {
 					displayDynamicTextBubbleMessage (LanguageManager.Instance.getString ("message_bad_gem"));
@@ -614,7 +614,7 @@ public class Npc : MonoBehaviour {
 	}
 
 	public NpcWantedWeapon getFirstNpcWantedWeapon() {
-		return this.wantedWeaponId;
+		return this.npcWantedWeapon;
 	}
 
 	/// <summary>

@@ -48,7 +48,7 @@ public class Session : MonoBehaviour
     {
         game = Camera.main.GetComponent<Game>();
 
-        interactFX = (GameObject)Instantiate(interactFXPrefab);
+        interactFX = Instantiate(interactFXPrefab);
         interactFX.SetActive(false);
         interactFX.transform.parent = this.transform;
     }
@@ -80,7 +80,7 @@ public class Session : MonoBehaviour
         // Season id cycles 1..4, advancing every NB_SESSION_PER_SEASON days. With 10 days per
         // season, day 1..10 gives 1, day 11 gives 2, day 41 gives 1 again. The -1 makes day 10
         // still belong to the first season.
-        return (short)((int)((Blacksmith.Instance.getDayFromBeginning() - 1) / NB_SESSION_PER_SEASON) % 4 + 1);
+        return (short)(((Blacksmith.Instance.getDayFromBeginning() - 1) / NB_SESSION_PER_SEASON) % 4 + 1);
 	}
 
 	public void		initSession(string pSessionData)
@@ -152,7 +152,7 @@ public class Session : MonoBehaviour
             // Rebuilding a displayed visitor depends on its saved fields. Id 23 needs its wanted
             // stat. Ids above 1 need a wanted weapon; those without one (wNat 0, except id 6) are
             // not restored. Ids 0 and 1 are created plain.
-            if (_npcIdFromToken == 23)
+            if (_npcIdFromToken == (int)Constants.NPC_ID.ADVENTURER)
             {
                 npc = this.createNpc(_npcIdFromToken, null, (short)token["NpcsDisplayed"][i]["wStatAdv"].AsInt, false);
             }
@@ -160,7 +160,7 @@ public class Session : MonoBehaviour
             {
                 // A missing key reads as 0 in SimpleJSON, so visitors saved without a wanted
                 // weapon have wNat 0.
-                if ((short)token["NpcsDisplayed"][i]["wNat"].AsInt > 0 || _npcIdFromToken == 6)
+                if ((short)token["NpcsDisplayed"][i]["wNat"].AsInt > 0 || _npcIdFromToken == (int)Constants.NPC_ID.BOSS_SAUSAGE)
                 {
 				    npc = this.createNpc(_npcIdFromToken, new NpcWantedWeapon((short)token["NpcsDisplayed"][i]["wId"].AsInt, (short)token["NpcsDisplayed"][i]["wNat"].AsInt, (short)token["NpcsDisplayed"][i]["wMagic"].AsInt, (short)token["NpcsDisplayed"][i]["wGem"].AsInt), 0, false);
 				    if (npc != null)
@@ -179,7 +179,7 @@ public class Session : MonoBehaviour
                 npc = this.createNpc(_npcIdFromToken, false);
 			}
 
-            if (Constants.isABoss((int)_npcIdFromToken))
+            if (Constants.isABoss(_npcIdFromToken))
             {
                 this.bossId = _npcIdFromToken;
             }
@@ -223,7 +223,7 @@ public class Session : MonoBehaviour
 		Blacksmith.Instance.HasBoughtKorekChest = false;
 
         // About one day in four gets the weather effect, since Range(0, 4) returns 0..3.
-        this.weatherEffect = (int)(UnityEngine.Random.Range(0, 4)) == 0;
+        this.weatherEffect = UnityEngine.Random.Range(0, 4) == 0;
         this.seasonId = this.getSeasonIdFromBlacksmith();
 
         // init() replaces the queue, finished list and slot array, so visitor creation must follow
@@ -245,10 +245,9 @@ public class Session : MonoBehaviour
         }
         else
         {
-            int length = pNpcsIdForced.Length;
             // Forced ids are placed in order from slot 0. More than three ids would overflow the
             // three-slot array. Each forced visitor is counted once, by meetNpc.
-            for (int i = 0; i < length; i++)
+            for (int i = 0; i < pNpcsIdForced.Length; i++)
             {   
                 this.NpcsDisplayed[i] = this.createNpc(pNpcsIdForced[i], false);
                 Blacksmith.Instance.meetNpc(this.NpcsDisplayed[i]);
@@ -273,8 +272,8 @@ public class Session : MonoBehaviour
         game.getGameView().displayCrownGod(pSessionId > 50);
         game.getGameView().bgTop.setSeason(this.seasonId, this.weatherEffect);
 
-		AchievementManager.Instance.checkAndReplaceAchievement(AchievementManager.ACHIEVEMENTS.WINTER_IS_COMING, (int)this.seasonId);
-		AchievementManager.Instance.checkAndReplaceAchievement(AchievementManager.ACHIEVEMENTS.UNSTOPPABLE_BLACKSMITH, (int)pSessionId);
+		AchievementManager.Instance.checkAndReplaceAchievement(AchievementManager.ACHIEVEMENTS.WINTER_IS_COMING, this.seasonId);
+		AchievementManager.Instance.checkAndReplaceAchievement(AchievementManager.ACHIEVEMENTS.UNSTOPPABLE_BLACKSMITH, pSessionId);
     }
 
     private void createNpcForSession(short pSessionId)
@@ -289,8 +288,8 @@ public class Session : MonoBehaviour
         }
         else if (this.id % 50 == 0)
         {
-            this.NpcsDisplayed[0] = this.createNpc(22, false);
-            this.bossId = 22;
+            this.NpcsDisplayed[0] = this.createNpc((short)Constants.NPC_ID.GOD, false);
+            this.bossId = (short)Constants.NPC_ID.GOD;
             Blacksmith.Instance.meetNpc(this.NpcsDisplayed[0]);
             this.encounterRisk = 0;
         }
@@ -303,7 +302,7 @@ public class Session : MonoBehaviour
             // schedule.
             if (UnityEngine.Random.Range(0, 100) < 40)
             {
-                this.NpcsDisplayed[0] = this.createNpc(23, null, (short)UnityEngine.Random.Range(0, 3), false);
+                this.NpcsDisplayed[0] = this.createNpc((short)Constants.NPC_ID.ADVENTURER, null, (short)UnityEngine.Random.Range(0, 3), false);
                 Blacksmith.Instance.meetNpc(this.NpcsDisplayed[0]);
             }
             else
@@ -316,7 +315,7 @@ public class Session : MonoBehaviour
                         int npcId = int.Parse(entry.Key);
 
                         // Boss
-                        if (Constants.isABoss(npcId) && npcId != 22)
+                        if (Constants.isABoss(npcId) && npcId != (int)Constants.NPC_ID.GOD)
                         {   
                             listOfBossePossible.Add((short)npcId);
                         }
@@ -358,10 +357,10 @@ public class Session : MonoBehaviour
         // Random.Range with ints excludes the upper bound, so the extra count is at most
         // min(session, 7) - 1. If the session id is 2 or less the range is empty or reversed and
         // Unity returns the lower bound, 2.
-        int baseNumber = UnityEngine.Random.Range(2, Mathf.Min(pSessionId, 8 - baseNpcs));
+        int baseNumber = UnityEngine.Random.Range(2, Mathf.Min(pSessionId, NPC_MAX - baseNpcs));
         int numberNpcNecessary = baseNpcs + baseNumber;
 
-        if (numberNpcNecessary > 8) numberNpcNecessary = 8;
+        if (numberNpcNecessary > NPC_MAX) numberNpcNecessary = NPC_MAX;
         // baseNumber becomes the number of picked visitors, excluding the one guard id added after
         // the loop.
         baseNumber = numberNpcNecessary - 1;
@@ -388,17 +387,15 @@ public class Session : MonoBehaviour
 
         // Turn budget shared by all picked visitors: each one's waiting-turn value (column 7) is
         // subtracted, so a later day allows more or slower visitors. Session 5 gives 10 turns.
-        int totalWaitingTurn = (int)(id * 2);
+        int totalWaitingTurn = id * 2;
 
         npcList.Shuffle();
-
-        int listCount = npcList.Count;
 
         int baseNumberHero = 0;
         // Stops at whichever limit comes first: list exhausted, enough visitors, or no turn budget
         // left. A visitor costing more than the remaining budget is skipped rather than ending the
         // loop.
-        for (int i = 0; i < listCount && (baseNumberHero < baseNumber && (totalWaitingTurn > 0)); i++)
+        for (int i = 0; i < npcList.Count && (baseNumberHero < baseNumber && (totalWaitingTurn > 0)); i++)
         {
             int turnHero = int.Parse(HerosDataBase.Instance.getHerosDataValueFromIndex(npcList[i], 7));
 
@@ -452,15 +449,15 @@ public class Session : MonoBehaviour
 		short i = 0;
 		for (i = 0; i < length; i++)
 		{
-			token["listOfWaitingNpcId"][i].AsInt = (int)this.listOfWaitingNpcId[i];
+			token["listOfWaitingNpcId"][i].AsInt = this.listOfWaitingNpcId[i];
 		}
 
 		length = this.listOfFinishNpc.Count;
 		i = 0;
 		foreach (KeyValuePair<short, short> elem in this.listOfFinishNpc)
 		{
-			token["listOfFinishNpc"][i]["id"].AsInt = (int)elem.Key;
-			token["listOfFinishNpc"][i]["isHappy"].AsInt = (int)elem.Value;
+			token["listOfFinishNpc"][i]["id"].AsInt = elem.Key;
+			token["listOfFinishNpc"][i]["isHappy"].AsInt = elem.Value;
 			i++;
 		}
 
@@ -470,9 +467,9 @@ public class Session : MonoBehaviour
 			Npc npc = this.NpcsDisplayed[i];
 			if (npc != null)
 			{
-				token["NpcsDisplayed"][i]["id"].AsInt = (int)npc.getId();
-				token["NpcsDisplayed"][i]["pos"].AsInt = (int)i;
-				token["NpcsDisplayed"][i]["nbTurn"].AsInt = (int)npc.getNbTurn();
+				token["NpcsDisplayed"][i]["id"].AsInt = npc.getId();
+				token["NpcsDisplayed"][i]["pos"].AsInt = i;
+				token["NpcsDisplayed"][i]["nbTurn"].AsInt = npc.getNbTurn();
 				if (npc.getBubbleWeapon() != null)
 				{
 					token["NpcsDisplayed"][i]["sQte"].AsInt = npc.getBubbleWeapon().getQte();
@@ -482,15 +479,15 @@ public class Session : MonoBehaviour
 
                 if (npcWanted != null)
                 {
-				    token["NpcsDisplayed"][i]["wId"].AsInt = (int)npcWanted.id;
-				    token["NpcsDisplayed"][i]["wNat"].AsInt = (int)npcWanted.nature;
-				    token["NpcsDisplayed"][i]["wGem"].AsInt = (int)npcWanted.gem;
-				    token["NpcsDisplayed"][i]["wMagic"].AsInt = (int)npcWanted.magic;
+				    token["NpcsDisplayed"][i]["wId"].AsInt = npcWanted.id;
+				    token["NpcsDisplayed"][i]["wNat"].AsInt = npcWanted.nature;
+				    token["NpcsDisplayed"][i]["wGem"].AsInt = npcWanted.gem;
+				    token["NpcsDisplayed"][i]["wMagic"].AsInt = npcWanted.magic;
                 }
 
                 if (npc.isAdventurer)
                 {
-                    token["NpcsDisplayed"][i]["wStatAdv"].AsInt = (int)npc.GetComponent<Adventurer>().getWantedWeaponStat();
+                    token["NpcsDisplayed"][i]["wStatAdv"].AsInt = npc.GetComponent<Adventurer>().getWantedWeaponStat();
                 }
 			} 
 		}
@@ -726,7 +723,7 @@ public class Session : MonoBehaviour
             {   
                 this.displayInteractTouchPosition((this.game.board.getSlot(8).transform.position));
             }
-            else if (this.currentTutoState == 10)
+            else if (this.currentTutoState == Constants.TUTO_STATE.HERO_1)
             {   
                 // Tutorial visitors are placed directly in slot 2, the one nearest the board at x
                 // -1.6, where the drag hint ends.
@@ -737,7 +734,7 @@ public class Session : MonoBehaviour
                 popup.displaySellWeaponAnim();
                 this.displayInteractDrag((this.game.board.getSlot(8).transform.position), new Vector3(-1.6f, this.NpcsDisplayed[2].transform.position.y, 0.0f));
             }
-            else if (this.currentTutoState == 11)
+            else if (this.currentTutoState == Constants.TUTO_STATE.HERO_2)
             {
                 this.NpcsDisplayed[2] = this.createNpc(1, true);
             }
@@ -747,7 +744,7 @@ public class Session : MonoBehaviour
                 Destroy(this.currentPopupTuto.gameObject);
                 game.displayRecap(0);
             }
-            else if (this.currentTutoState == 14)
+            else if (this.currentTutoState == Constants.TUTO_STATE.ADVENTURER_1)
             {
                 this.displayInteractTouchPosition(this.NpcsDisplayed[2].transform.position);
             }
@@ -759,7 +756,7 @@ public class Session : MonoBehaviour
             {
                 this.StartCoroutine(this.displayMoltNiv2Tuto());
             }
-            else if (this.currentTutoState == 21)
+            else if (this.currentTutoState == Constants.TUTO_STATE.TUTO_DONE)
             {
                 // Marking the tutorial done before startNewSession means createNpcForSession is
                 // bypassed anyway, and queue shifting in updateNpcsPosition is enabled.
@@ -961,7 +958,7 @@ public class Session : MonoBehaviour
             {
                 npc.gameObject.SetActive(true);
 
-                if (npc.getId() == 22)
+                if (npc.getId() == (int)Constants.NPC_ID.GOD)
                 {
                     npc.moveGodTo(0f, 0f);        
                     sellHeroArrive = false;
@@ -1140,7 +1137,7 @@ public class Session : MonoBehaviour
             }
         }
 
-        if (pNpc.getId() == 22)
+        if (pNpc.getId() == (int)Constants.NPC_ID.GOD)
         {
             pNpc.leaveGod(6f, 1.5f);
         }
@@ -1175,8 +1172,7 @@ public class Session : MonoBehaviour
 
         if (this.listOfWaitingNpcId != null)
         {
-			int length = this.listOfWaitingNpcId.Count;
-			for (int i = 0; i < length; i++)
+			for (int i = 0; i < this.listOfWaitingNpcId.Count; i++)
 			{
 				// Waiting-list ids 0 and 1 are guards; others are recorded as unhappy.
 				if (this.listOfWaitingNpcId[i] == 0 || this.listOfWaitingNpcId[i] == 1)
@@ -1223,7 +1219,7 @@ public class Session : MonoBehaviour
 	public Npc			createNpc(short pId, NpcWantedWeapon pWantedWeapon, short pWantedStatAdventurer, bool pIncrementStat)
 	{
 		// pId indexes npcPrefabs directly, so every id used must have a prefab at that index.
-		Npc npc = (Npc)Instantiate(this.npcPrefabs[pId]);
+		Npc npc = Instantiate(this.npcPrefabs[pId]);
 		
 		npc.transform.parent = this.game.getGameView().bgTop.transform;
 		// Starts off-screen left; updateNpcsPosition moves it into place.
