@@ -261,7 +261,7 @@ public class Game : MonoBehaviour
                         board.slotMolds.init();
                     }
                 }
-                session.startNewSession((short)1);
+                session.startNewSession(1);
                 startNewGame();
             }
         }
@@ -367,7 +367,7 @@ public class Game : MonoBehaviour
             int[] nature = new int[5];
             // Exactly five gun minerals and three molds are read, matching the counts
             // saveCurrentGameData writes.
-            for (int i = 0; i <= 4; i++)
+            for (int i = 0; i <= MineralGun.NB_MINERAL_IN_QUEUE; i++)
             {
                 // Get minerals index
                 nature[i] = loadData["mineralsGun"][i].AsInt;
@@ -384,14 +384,14 @@ public class Game : MonoBehaviour
             board.slotMolds.init(molds);
 
             // Load nb lives
-            int l = loadData["life"].AsInt;
+            int savedLife = loadData["life"].AsInt;
             // Lives are removed one at a time so the HUD icons go out too. If the saved value is 0
             // or less, decrementLife triggers game over during the load.
-            for (int i = life; i > l; i--)
+            for (int i = life; i > savedLife; i--)
             {
                 decrementLife();
             }
-            life = (short)l;
+            life = (short)savedLife;
 
             // Probality for the theif
             if (loadData["thiefDays"] != string.Empty &&
@@ -1338,7 +1338,7 @@ public class Game : MonoBehaviour
         village.btTournament.displayExclamationMark(true);
         musicManager.pauseMusic();
         playSound(SoundManager.SOUND_ID.WEAPON_LEGENDARY, .2f);
-        SeasonChangeView nextSeason = Instantiate<SeasonChangeView>(seasonChangeVIewPrefab) as SeasonChangeView;
+        SeasonChangeView nextSeason = Instantiate<SeasonChangeView>(seasonChangeVIewPrefab);
         nextSeason.transform.parent = UnityEngine.Camera.main.transform;
         nextSeason.transform.setXYLocalPositions(0f, 0f);
         nextSeason.displaySeason(pSeason);
@@ -1692,7 +1692,7 @@ public class Game : MonoBehaviour
         if (!tournamentActive)
         {
             // Pas d'animation pour les petits scores
-            int fontSize = 50 + (int)(pScoreToAdd / 100);
+            int fontSize = 50 + pScoreToAdd / 100;
             if (fontSize > 150)
             {
                 fontSize = 150;
@@ -1833,10 +1833,10 @@ public class Game : MonoBehaviour
         // Save game
         JSONNode saveData = JSON.Parse("{}");
         saveData["score"].AsInt = score;
-        for (int i = 0; i <= 4; i++)
+        for (int i = 0; i <= MineralGun.NB_MINERAL_IN_QUEUE; i++)
         {
             // Save minerals at (0,0)
-            saveData["mineralsGun"][i].AsInt = (int)board.mineralGun.mineralsQueue[i].getNature();
+            saveData["mineralsGun"][i].AsInt = board.mineralGun.mineralsQueue[i].getNature();
         }
         
         // Save molds
@@ -1851,10 +1851,10 @@ public class Game : MonoBehaviour
                 // Save mold index
                 if (board.slotMolds.getElements()[i].GetComponent<Molt>() != null)
                 {
-                    saveData["molds"][i].AsInt = (int)board.slotMolds.getElements()[i].GetComponent<Molt>().getType();
+                    saveData["molds"][i].AsInt = board.slotMolds.getElements()[i].GetComponent<Molt>().getType();
                 }
                 else {
-                    saveData["molds"][i].AsInt = (int)board.slotMolds.getElements()[i].getId();
+                    saveData["molds"][i].AsInt = board.slotMolds.getElements()[i].getId();
                 }
             }
         }
@@ -1874,7 +1874,7 @@ public class Game : MonoBehaviour
             saveData["combo"].AsInt = TournamentView.ComboLevel;
             if (TournamentView.supportNpc != null)
             {
-                saveData["npc"].AsInt = (int)TournamentView.supportNpc.getId();
+                saveData["npc"].AsInt = TournamentView.supportNpc.getId();
             }
             string data = saveData.ToString();
             PlayerInfo.Instance.setTournamentGameData(data);
@@ -2036,8 +2036,7 @@ public class Game : MonoBehaviour
                                          pWidth,
                                          pHeight);
         var wwwForm = new WWWForm();
-        string message = pText;
-        wwwForm.AddField("message", message);
+        wwwForm.AddField("message", pText);
         wwwForm.AddField("link", "http://apps.facebook.com/" + FB.AppId);
        
         wwwForm.AddBinaryData("image", screenshot, "PuzzleForge2.png");

@@ -40,7 +40,7 @@ public class Sausage : Element {
 				npc = hit.transform.GetComponent<Npc>();
 			}
 			//NPC only for hobbit
-			if(npc != null && npc.getId () == 6) {
+			if(npc != null && npc.getId () == (int)Constants.NPC_ID.BOSS_SAUSAGE) {
 				//if it's an npc who wants me, tada !
 				//Update value and destroy me
 				npc.getBubbleWeapon().setQte(npc.getBubbleWeapon().getQte() - 1);
@@ -91,7 +91,7 @@ public class Sausage : Element {
 	/// The collider stays off until cooked, so raw sausages cannot be dragged.
 	/// </summary>
 	public void init() {
-		this.mItemId = 101;
+		this.mItemId = (short)Element.Item.SAUSAGE;
 		this.mName = LanguageManager.Instance.getString ("sausage_title");
 		this.mDescription = LanguageManager.Instance.getString ("sausage_desc");
 		

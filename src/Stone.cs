@@ -11,30 +11,30 @@ public class Stone : Element
     public void setId(short pItemId)
 	{
 		mItemId = pItemId;
-		int num = mItemId - 10;
+		int stoneIndex = mItemId - 10;
 		if (pItemId == 36)
 		{
-			num = 8;
+			stoneIndex = 8;
 		}
 		else if (pItemId == 37)
 		{
-			num = 9;
+			stoneIndex = 9;
 		}
-		mName = LanguageManager.Instance.getStringArray("stone_name[]", num);
-		mDescription = LanguageManager.Instance.getStringArray("stone_description[]", num);
-		GetComponent<SpriteRenderer>().sprite = Game.Instance.GetComponent<TileSpriteManager>().stones[num];
+		mName = LanguageManager.Instance.getStringArray("stone_name[]", stoneIndex);
+		mDescription = LanguageManager.Instance.getStringArray("stone_description[]", stoneIndex);
+		GetComponent<SpriteRenderer>().sprite = Game.Instance.GetComponent<TileSpriteManager>().stones[stoneIndex];
 	}
 
 	public void useOnBoard(Vector3 pDestination)
 	{
 		// Stops any queue tween so the move to the slot is not fought by UpdateDisplay.
-		iTween.Stop(base.gameObject);
-		iTween.MoveTo(base.gameObject, iTween.Hash("x", pDestination.x, "y", pDestination.y, "time", 0.2f));
-		iTween.RotateAdd(base.gameObject, iTween.Hash("y", 360f, "time", 0.5f));
+		iTween.Stop(gameObject);
+		iTween.MoveTo(gameObject, iTween.Hash("x", pDestination.x, "y", pDestination.y, "time", 0.2f));
+		iTween.RotateAdd(gameObject, iTween.Hash("y", 360f, "time", 0.5f));
 		// Every stone except id 37 shrinks away after its spin.
 		if (getId() != 37)
 		{
-			iTween.ScaleTo(base.gameObject, iTween.Hash("x", 0f, "y", 0f, "time", 0.3f, "delay", 0.5f));
+			iTween.ScaleTo(gameObject, iTween.Hash("x", 0f, "y", 0f, "time", 0.3f, "delay", 0.5f));
 		}
 		game = Camera.main.GetComponent<Game>();
 		game.board.displayUseObjectAnim(pDestination);

@@ -9,7 +9,7 @@ public class WaterDrop : Element
 	/// </summary>
 	public void init()
 	{
-		mItemId = 102;
+		mItemId = (short)Element.Item.WATER_DROP;
 		mName = string.Empty;
 		mDescription = string.Empty;
 	}
