@@ -364,8 +364,8 @@ public class Blacksmith
 
         vacc["gold"].AsInt = gold;
 
-        vacc["betType"].AsInt = (int)BetManager.Instance.BetType;
-        vacc["betValid"].AsInt = (int)BetManager.Instance.BetState;
+        vacc["betType"].AsInt = BetManager.Instance.BetType;
+        vacc["betValid"].AsInt = BetManager.Instance.BetState;
         vacc["betValue"].AsInt = BetManager.Instance.BetValue;
 
         vacc["bContract"].AsBool = hasSeenContract;
@@ -433,8 +433,7 @@ public class Blacksmith
         }
         vacc["tuesdayWeek"].AsInt = questPanel.getTuesdayWeek();
 
-        string defavacctext = vacc.ToString();
-        PlayerInfo.Instance.setBlacksmithData(defavacctext);
+        PlayerInfo.Instance.setBlacksmithData(vacc.ToString());
     }
 
     #endregion
@@ -531,7 +530,7 @@ public class Blacksmith
         nbGoldEarnt += pPrice;
         if (!pWeapon.isDiscount())
         {
-            if (pNpc.getId() == 22)
+            if (pNpc.getId() == (int)Constants.NPC_ID.GOD)
             {
                 AchievementManager.Instance.checkAndReplaceAchievement(AchievementManager.ACHIEVEMENTS.OH_MY_GOD, 1);
             }

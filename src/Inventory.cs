@@ -31,10 +31,10 @@ public class Inventory : MonoBehaviour
     {
         // Slot 0 reuses the scene's merchant slot and the rest are cloned at the given positions,
         // so slotsMerchant has one entry per position.
-        int number = slotsMerchantPosition.Length;
-        slotsMerchant = new SlotMerchant[number];
+        int slotNumber = slotsMerchantPosition.Length;
+        slotsMerchant = new SlotMerchant[slotNumber];
         slotsMerchant[0] = firstSlotMerchant;
-        for(int i = 1; i < number; i++)
+        for(int i = 1; i < slotNumber; i++)
         {
             slotsMerchant[i] = (SlotMerchant)Instantiate(firstSlotMerchant, slotsMerchantPosition[i].position, Quaternion.identity);
             slotsMerchant[i].transform.parent = this.transform;
@@ -156,10 +156,8 @@ public class Inventory : MonoBehaviour
                 }
             }
 
-            int number = slotsMerchant.Length;
 
-
-            for (int i = 0; i < number; i++)
+            for (int i = 0; i < slotsMerchant.Length; i++)
             {
                 // A slot saved empty holds no id and stays empty.
                 if (node["shopItem"][i]["id"] != null)
@@ -219,10 +217,9 @@ public class Inventory : MonoBehaviour
             }
         }
 
-        int number = slotsMerchant.Length;
         SlotMerchant slotMerchant;
 
-        for (int i = 0; i < number; i++)
+        for (int i = 0; i < slotsMerchant.Length; i++)
         {
             slotMerchant = slotsMerchant[i];
 
@@ -242,9 +239,8 @@ public class Inventory : MonoBehaviour
         }
 
         jsonObject["shopState"].AsInt = shopStateIndex;
-        string s = jsonObject.ToString();
 
-        PlayerInfo.Instance.setInventoryData(s);
+        PlayerInfo.Instance.setInventoryData(jsonObject.ToString());
     }
 
     public int getItemQte(short pIndex)
@@ -288,9 +284,7 @@ public class Inventory : MonoBehaviour
         Debug.Log("initShop " );
 
         //On supprime tous les anciens ptions
-        int number = slotsMerchant.Length;
-
-        for (int i = 0; i < number; i++)
+        for (int i = 0; i < slotsMerchant.Length; i++)
         {
             if (slotsMerchant[i] != null)
             {
@@ -410,9 +404,7 @@ public class Inventory : MonoBehaviour
 
     public void updateAllPrice()
     {
-        int number = slotsMerchant.Length;
-        
-        for (int i = 0; i < number; i++)
+        for (int i = 0; i < slotsMerchant.Length; i++)
         {
             if (slotsMerchant[i] != null)
             {
@@ -505,10 +497,10 @@ public class Inventory : MonoBehaviour
         Element element;
         int max = 48;
 
-        for (int i = 24; i < max; i++)
+        for (int i = Constants.INVENTORY_SLOTS_NUMBER; i < max; i++)
         {
             // Booster ids 24 to 47 are shown in slots 0 to 23.
-            currentSlotInventory = slotsInventory[i-24];
+            currentSlotInventory = slotsInventory[i-Constants.INVENTORY_SLOTS_NUMBER];
             currentSlotInventory.setQte(getItemQte((short)i));
             currentSlotInventory.gameObject.SetActive(true);
 
@@ -643,7 +635,7 @@ public class Inventory : MonoBehaviour
     /// </summary>
     public void addQte(short pId, int pQteToAdd)
     {
-        if(pId < 24)
+        if(pId < Constants.INVENTORY_SLOTS_NUMBER)
         {
             displayTab(0);
             addQte(slotsInventory[pId], pId, pQteToAdd);
@@ -651,7 +643,7 @@ public class Inventory : MonoBehaviour
         else
         {
             displayTab(1);
-            addQte(slotsInventory[pId-24], pId, pQteToAdd);
+            addQte(slotsInventory[pId-Constants.INVENTORY_SLOTS_NUMBER], pId, pQteToAdd);
         }
 
         // A purchase, which is a positive amount, takes the same quantity out of the first
