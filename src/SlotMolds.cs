@@ -28,7 +28,7 @@ public class SlotMolds : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	private void Start()
@@ -38,9 +38,9 @@ public class SlotMolds : MonoBehaviour
 
 	public void init()
 	{
-		base.gameObject.SetActive(true);
-		molts = new Element[3];
-		for (int i = 0; i < 3; i++)
+		gameObject.SetActive(true);
+		molts = new Element[NB_MOLDS];
+		for (int i = 0; i < NB_MOLDS; i++)
 		{
 			generateNewMold();
 		}
@@ -52,36 +52,36 @@ public class SlotMolds : MonoBehaviour
 	/// </summary>
 	public void initForTournament()
 	{
-		molts = new Element[3];
+		molts = new Element[NB_MOLDS];
 	}
 
 	/// <summary>
-	/// With an existing queue, pPoldsTypes must hold at least three entries; values up to 3 are
+	/// With an existing queue, pMoldsTypes must hold at least three entries; values up to 3 are
 	/// mould types, higher values are item ids built through getElement.
 	/// </summary>
 	public void init(int[] pMoldsTypes)
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		// molts is non-null only after init or initForTournament, so this branch restores a known
 		// queue rather than starting one.
 		if (molts != null)
 		{
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < NB_MOLDS; i++)
 			{
-				short num = (short)pMoldsTypes[i];
-                Debug.Log("moldType " + num);
+				short moldType = (short)pMoldsTypes[i];
+                Debug.Log("moldType " + moldType);
 				if (molts[i] != null)
 				{
 					Object.Destroy(molts[i].gameObject);
 				}
-				if (num <= 3)
+				if (moldType <= 3)
 				{
 					molts[i] = CreateNewMold();
-                    molts[i].GetComponent<Molt>().setType((short)pMoldsTypes[i]);
+                    molts[i].GetComponent<Molt>().setType(moldType);
 				}
 				else
 				{
-					molts[i] = getElement(num);
+					molts[i] = getElement(moldType);
 				}
 			}
 			UpdateDisplay();
@@ -91,13 +91,12 @@ public class SlotMolds : MonoBehaviour
 			// The given types become the waiting list and generateNewMold consumes them from the
 			// front, three at a time here.
 			listOfWaitingMolds = new System.Collections.Generic.List<short>();
-			int num2 = pMoldsTypes.Length;
-			molts = new Element[3];
-			for (int j = 0; j < num2; j++)
+			molts = new Element[NB_MOLDS];
+			for (int j = 0; j < pMoldsTypes.Length; j++)
 			{
 				listOfWaitingMolds.Add((short)pMoldsTypes[j]);
 			}
-			for (int k = 0; k < 3; k++)
+			for (int k = 0; k < NB_MOLDS; k++)
 			{
 				generateNewMold();
 			}
@@ -153,14 +152,14 @@ public class SlotMolds : MonoBehaviour
 		else if (molts[0].GetComponent<Stone>() != null)
 		{
 			Element element = molts[0];
-			bool flag = false;
+			bool refused = false;
 			// Id 10 always counts as used, 11 only on an occupied slot, 14 only on a mineral below
 			// Constants.MINERAL_NATURE_MAX; any other stone id is refused.
-			if (element.getId() == (short)10)
+			if (element.getId() == 10)
 			{
 				game.getCurrentSlot().deburn();
 			}
-			else if (element.getId() == (short)11)
+			else if (element.getId() == 11)
 			{
 				if (!game.getCurrentSlot().isFree())
 				{
@@ -168,36 +167,36 @@ public class SlotMolds : MonoBehaviour
 				}
 				else
 				{
-					flag = true;
+					refused = true;
 				}
 			}
-			else if (element.getId() == (short)14)
+			else if (element.getId() == 14)
 			{
 				if (!game.getCurrentSlot().isEmpty())
 				{
-					Mineral component = game.getCurrentSlot().getElement().GetComponent<Mineral>();
-					if (component != null && component.getNature() < Constants.MINERAL_NATURE_MAX)
+					Mineral mineral = game.getCurrentSlot().getElement().GetComponent<Mineral>();
+					if (mineral != null && mineral.getNature() < Constants.MINERAL_NATURE_MAX)
 					{
 						// Raising the nature can make the mineral match its neighbours, so fusion
 						// is checked straight after.
-						component.setNature((short)(component.getNature() + 1));
+						mineral.setNature((short)(mineral.getNature() + 1));
 						game.board.checkMineralFusion(game.getCurrentSlot(), 0);
 					}
 					else
 					{
-						flag = true;
+						refused = true;
 					}
 				}
 				else
 				{
-					flag = true;
+					refused = true;
 				}
 			}
 			else
 			{
-				flag = true;
+				refused = true;
 			}
-			if (!flag)
+			if (!refused)
 			{
 				useStone(element.GetComponent<Stone>(), game.getCurrentSlot().transform.position);
 				game.board.reinitAllSlotsCollider();
@@ -241,9 +240,9 @@ public class SlotMolds : MonoBehaviour
 		element.transform.GetComponent<Renderer>().sortingLayerName = "FX";
 		// Moves back to the queue position; the collider stays off so the queued piece cannot be
 		// hit by the drag raycast.
-		iTween.MoveTo(element.gameObject, iTween.Hash("x", base.transform.position.x, "y", base.transform.position.y, "time", 0.5f, "delay", pDelay));
+		iTween.MoveTo(element.gameObject, iTween.Hash("x", transform.position.x, "y", transform.position.y, "time", 0.5f, "delay", pDelay));
 		element.GetComponent<BoxCollider2D>().enabled = false;
-		element.transform.parent = base.transform;
+		element.transform.parent = transform;
 		// Only removes the slot content when that slot holds this very piece, leaving other slots
 		// untouched.
 		if (game.getCurrentSlot() != null && game.getCurrentSlot().getMolt() == element)
@@ -259,23 +258,22 @@ public class SlotMolds : MonoBehaviour
 		{
 			return;
 		}
-		Transform transform = molts[0].transform;
-		Vector3 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		Transform moldTransform = molts[0].transform;
+		Vector3 mouseWorldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		// Offset of 0.7 lifts the piece above the pointer so the finger does not hide it; z of -1
 		// draws it in front.
-		float num = vector.y + 0.7f;
-		transform.position = new Vector3(vector.x, num, -1f);
+		moldTransform.position = new Vector3(mouseWorldPosition.x, mouseWorldPosition.y + 0.7f, -1f);
 		// Slot lookup is throttled to once every 0.13 s (dragDelay) rather than every frame.
 		if (Time.time > nextDragMvt)
 		{
-			nextDragMvt = Time.time + 0.13f;
-			RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.zero, 0f);
+			nextDragMvt = Time.time + dragDelay;
+			RaycastHit2D hit = Physics2D.Raycast(moldTransform.position, Vector2.zero, 0f);
 			if (hit.collider != null)
 			{
-				Slot component = hit.transform.GetComponent<Slot>();
-				if (component != null)
+				Slot slot = hit.transform.GetComponent<Slot>();
+				if (slot != null)
 				{
-					game.setCurrentSlot(component);
+					game.setCurrentSlot(slot);
 				}
 				else if (hit.transform.parent.GetComponent<Slot>() != null)
 				{
@@ -330,7 +328,7 @@ public class SlotMolds : MonoBehaviour
         listOfWaitingMolds.Add((short)Random.Range(0, 3));
         if (Blacksmith.Instance.getSkillLevel(1) > 0 && Random.Range(0, 3) == 0)
         {
-            listOfWaitingMolds.Add((short)3);
+            listOfWaitingMolds.Add(3);
         }
         ListExtension.Shuffle(listOfWaitingMolds);
     }
@@ -341,17 +339,17 @@ public class SlotMolds : MonoBehaviour
         // and 1.3 to the right and 0.2 down.
         if (molts[0] != null)
         {
-            iTween.MoveTo(molts[0].gameObject, iTween.Hash("x", base.transform.position.x, "y", base.transform.position.y, "time", 0.5f));
+            iTween.MoveTo(molts[0].gameObject, iTween.Hash("x", transform.position.x, "y", transform.position.y, "time", 0.5f));
             iTween.ScaleTo(molts[0].gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.5f));
         }
         if (molts[1] != null)
         {
-            iTween.MoveTo(molts[1].gameObject, iTween.Hash("x", base.transform.position.x + 0.8f, "y", base.transform.position.y - 0.2f, "time", 0.5f));
+            iTween.MoveTo(molts[1].gameObject, iTween.Hash("x", transform.position.x + 0.8f, "y", transform.position.y - 0.2f, "time", 0.5f));
             iTween.ScaleTo(molts[1].gameObject, iTween.Hash("x", 0.5f, "y", 0.5f, "time", 0.5f));
         }
         if (molts[2] != null)
         {
-            iTween.MoveTo(molts[2].gameObject, iTween.Hash("x", base.transform.position.x + 1.3f, "y", base.transform.position.y - 0.2f, "time", 0.5f));
+            iTween.MoveTo(molts[2].gameObject, iTween.Hash("x", transform.position.x + 1.3f, "y", transform.position.y - 0.2f, "time", 0.5f));
             iTween.ScaleTo(molts[2].gameObject, iTween.Hash("x", 0.5f, "y", 0.5f, "time", 0.5f));
         }
     }
@@ -360,7 +358,7 @@ public class SlotMolds : MonoBehaviour
     {
         // Shifts the queue left by one; a null entry is skipped so the earlier piece is kept, and
         // slot 2 is always cleared for the new piece.
-        for (int i = 0; i + 1 < 3; i++)
+        for (int i = 0; i + 1 < NB_MOLDS; i++)
         {
             if (molts[i + 1] != null)
             {
@@ -401,8 +399,7 @@ public class SlotMolds : MonoBehaviour
             }
             else
             {
-                Molt molt = CreateNewMold();
-                molts[2] = molt;
+                molts[2] = CreateNewMold();
                 listOfWaitingMolds.RemoveAt(0);
             }
         }
@@ -412,8 +409,8 @@ public class SlotMolds : MonoBehaviour
     private Element getElement(int pId)
     {
         Element element = Camera.main.GetComponent<ItemManager>().getNewItem(pId);
-        element.transform.parent = base.transform;
-        element.transform.position = new Vector3(base.transform.position.x + 2f, base.transform.position.y, 0f);
+        element.transform.parent = transform;
+        element.transform.position = new Vector3(transform.position.x + 2f, transform.position.y, 0f);
         // Starts at zero scale to the right so UpdateDisplay animates it into view.
         element.transform.localScale = new Vector3(0f, 0f, 0f);
         element.transform.GetComponent<Renderer>().sortingLayerName = "FX";
@@ -424,8 +421,8 @@ public class SlotMolds : MonoBehaviour
     private Molt CreateNewMold()
     {
         Molt molt = Instantiate(moldPrefab);
-        molt.transform.parent = base.transform;
-        molt.transform.position = new Vector3(base.transform.position.x + 2f, base.transform.position.y, 0f);
+        molt.transform.parent = transform;
+        molt.transform.position = new Vector3(transform.position.x + 2f, transform.position.y, 0f);
         molt.transform.localScale = new Vector3(0f, 0f, 0f);
         molt.transform.GetComponent<Renderer>().sortingLayerName = "FX";
         // Refills if empty so listOfWaitingMolds[0] below always exists; the caller removes that

@@ -208,7 +208,7 @@ public class Weapon : MonoBehaviour
 		if(magicFX == null && magic > 0 && magicType > 0){
 			// Built at most once, and only when both magic and magicType are set. A weapon whose
 			// magic arrives before its type gets no effect until this is called again.
-			magicFX = (ParticleSystem)Instantiate(game.board.magicWeaponParticles[magicType-1]);
+			magicFX = Instantiate(game.board.magicWeaponParticles[magicType-1]);
 			magicFX.transform.parent = transform;
 			magicFX.transform.localPosition = new Vector3(0f,0f, 0); 
 		}
@@ -445,7 +445,7 @@ public class Weapon : MonoBehaviour
 			if(pCreateFX){
 				ParticleSystem[] legendaryParticles = game.board.legendaryWeaponsParticle;
 				for(int i = 0; i < legendaryParticles.Length; i++){
-					ParticleSystem legendaryFx = (ParticleSystem)Instantiate(legendaryParticles[i]);
+					ParticleSystem legendaryFx = Instantiate(legendaryParticles[i]);
 					legendaryFx.transform.parent = transform;
 					legendaryFx.transform.localPosition = new Vector3(0f, i * 1f, 0); 
 				}
@@ -673,43 +673,43 @@ public class Weapon : MonoBehaviour
 		Game game = Camera.main.GetComponent<Game>();
 		switch(pWeaponId){
 		case (short) Constants.WEAPON_ID.Sword:
-			Sword sword = (Sword)Instantiate(game.board.swordPrefab );
+			Sword sword = Instantiate(game.board.swordPrefab );
 			sword.setNature(pNature1, pNature2, pNature3);
 			return sword.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Armor:
-			Armor armor= (Armor)Instantiate(game.board.armorPrefab );
+			Armor armor= Instantiate(game.board.armorPrefab );
 			armor.setNature(pNature1, pNature2, pNature3);
 			return armor.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Shield:
-			Shield shield= (Shield)Instantiate(game.board.shieldPrefab );
+			Shield shield= Instantiate(game.board.shieldPrefab );
 			shield.setNature(pNature1, pNature2, pNature3);
 			return shield.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Mace:
-			Mace mace= (Mace)Instantiate(game.board.macePrefab );
+			Mace mace= Instantiate(game.board.macePrefab );
 			mace.setNature(pNature1, pNature2, pNature3);
 			return mace.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Axe:
-			Axe axe= (Axe)Instantiate(game.board.axePrefab );
+			Axe axe= Instantiate(game.board.axePrefab );
 			axe.setNature(pNature1, pNature2, pNature3);
 			return axe.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Claw:
-			Claw claw= (Claw)Instantiate(game.board.clawPrefab );
+			Claw claw= Instantiate(game.board.clawPrefab );
 			claw.setNature(pNature1, pNature2, pNature3);
 			return claw.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.ShieldBlade:
-			ShieldBlade shieldBlade= (ShieldBlade)Instantiate(game.board.shieldBladePrefab );
+			ShieldBlade shieldBlade= Instantiate(game.board.shieldBladePrefab );
 			shieldBlade.setNature(pNature1, pNature2, pNature3);
 			return shieldBlade.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Shovel:
-			Shovel shovel= (Shovel)Instantiate(game.board.shovelPrefab );
+			Shovel shovel= Instantiate(game.board.shovelPrefab );
 			shovel.setNature(pNature1, pNature2, pNature3);
 			return shovel.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Spear:
-			Spear spear= (Spear)Instantiate(game.board.spearPrefab );
+			Spear spear= Instantiate(game.board.spearPrefab );
 			spear.setNature(pNature1, pNature2, pNature3);
 			return spear.GetComponent<Weapon>();
 		default:
-			Stick stick= (Stick)Instantiate(game.board.stickPrefab );
+			Stick stick= Instantiate(game.board.stickPrefab );
 			stick.setNature(pNature1, pNature2, pNature3);
 			return stick.GetComponent<Weapon>();
 		}
@@ -719,43 +719,43 @@ public class Weapon : MonoBehaviour
 		Game game = Camera.main.GetComponent<Game>();
 		switch(pWeaponId){
 		case (short) Constants.WEAPON_ID.Sword:
-			Sword sword = (Sword)Instantiate(game.board.swordPrefab );
+			Sword sword = Instantiate(game.board.swordPrefab );
 			sword.setNatureForPres(pNature);
 			return sword.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Armor:
-			Armor armor= (Armor)Instantiate(game.board.armorPrefab );
+			Armor armor= Instantiate(game.board.armorPrefab );
 			armor.setNatureForPres(pNature);
 			return armor.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Shield:
-			Shield shield= (Shield)Instantiate(game.board.shieldPrefab );
+			Shield shield= Instantiate(game.board.shieldPrefab );
 			shield.setNatureForPres(pNature);
 			return shield.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Mace:
-			Mace mace= (Mace)Instantiate(game.board.macePrefab );
+			Mace mace= Instantiate(game.board.macePrefab );
 			mace.setNatureForPres(pNature);
 			return mace.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Axe:
-			Axe axe= (Axe)Instantiate(game.board.axePrefab );
+			Axe axe= Instantiate(game.board.axePrefab );
 			axe.setNatureForPres(pNature);
 			return axe.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Claw:
-			Claw claw= (Claw)Instantiate(game.board.clawPrefab );
+			Claw claw= Instantiate(game.board.clawPrefab );
 			claw.setNatureForPres(pNature);
 			return claw.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.ShieldBlade:
-			ShieldBlade shieldBlade= (ShieldBlade)Instantiate(game.board.shieldBladePrefab );
+			ShieldBlade shieldBlade= Instantiate(game.board.shieldBladePrefab );
 			shieldBlade.setNatureForPres(pNature);
 			return shieldBlade.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Shovel:
-			Shovel shovel= (Shovel)Instantiate(game.board.shovelPrefab );
+			Shovel shovel= Instantiate(game.board.shovelPrefab );
 			shovel.setNatureForPres(pNature);
 			return shovel.GetComponent<Weapon>();
 		case (short) Constants.WEAPON_ID.Spear:
-			Spear spear= (Spear)Instantiate(game.board.spearPrefab );
+			Spear spear= Instantiate(game.board.spearPrefab );
 			spear.setNatureForPres(pNature);
 			return spear.GetComponent<Weapon>();
 		default:
-			Stick stick= (Stick)Instantiate(game.board.stickPrefab );
+			Stick stick= Instantiate(game.board.stickPrefab );
 			stick.setNatureForPres(pNature);
 			return stick.GetComponent<Weapon>();
 		}
