@@ -117,7 +117,7 @@ public class GameOverTournamentScreen : MonoBehaviour
 	/// </summary>
 	private void changePennantSprites (Sprite[] pSprites)
 	{
-		for (int  i = pennants.Length, index = 0; index < i; index++)
+		for (int index = 0; index < pennants.Length; index++)
 		{
 			pennants [index].sprite = pSprites [index];
 			pennants [index].color = new Color (0, 0, 0, 0.5f);

@@ -34,7 +34,7 @@ public class HerosStatView : StatView
             Destroy(npcDisplayed.gameObject);
 
         // The previous figure is destroyed first so only one hero is ever a child of this view.
-        npcDisplayed = (Npc) Instantiate(game.session.npcPrefabs[pPage]);
+        npcDisplayed = Instantiate(game.session.npcPrefabs[pPage]);
         npcDisplayed.transform.parent = transform;
         npcDisplayed.transform.position = npcPosition.position;
 
@@ -55,7 +55,7 @@ public class HerosStatView : StatView
             statisIcon.gameObject.SetActive(!npcDisplayed.isAdventurer);
             // The satisfied count picks the icon, so allStatisIcons needs one entry per possible
             // count.
-            statisIcon.sprite = allStatisIcons[Blacksmith.Instance.getNbNpcSatisfied((short)pPage)];
+            statisIcon.sprite = allStatisIcons[Blacksmith.Instance.getNbNpcSatisfied(pPage)];
 
             // More than four satisfied customers, or any adventurer, plays the good animation.
             if(Blacksmith.Instance.getNbNpcSatisfied(pPage) > 4 || npcDisplayed.isAdventurer) {

@@ -17,7 +17,7 @@ public class NpcRecapView : MonoBehaviour {
 		npcName.text = LanguageManager.Instance.getStringArray("heros_names[]", pNpcId);
 
 		// Guards (0, 1) and the adventurer (23) have no satisfaction to show.
-		bool hasSatisfaction = pNpcId > 1 && pNpcId != 23;
+		bool hasSatisfaction = pNpcId > 1 && pNpcId != (int)Constants.NPC_ID.ADVENTURER;
 		satisfactionIcon.gameObject.SetActive(hasSatisfaction);
 		satisfactionDelta.gameObject.SetActive(hasSatisfaction && pSatisfactionDelta != 0);
 		if (hasSatisfaction) {

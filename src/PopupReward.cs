@@ -62,8 +62,8 @@ public class PopupReward : MonoBehaviour {
 			SpriteRenderer spriteRenderer;
 			// Only direct children are visited; deeper sprite renderers keep their sorting layer
 			// and order.
-			foreach(Transform temp in newNpc.transform){
-				spriteRenderer = temp.GetComponent<SpriteRenderer>();
+			foreach(Transform child in newNpc.transform){
+				spriteRenderer = child.GetComponent<SpriteRenderer>();
 				if(spriteRenderer != null){
 					spriteRenderer.sortingLayerName = "UI";
 					// Lowered by 20 so the hero draws behind the other UI sprites of the popup.

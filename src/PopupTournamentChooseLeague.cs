@@ -95,7 +95,7 @@ public class PopupTournamentChooseLeague : MonoBehaviour {
 			goldMultiplicator.text = LanguageManager.Instance.getString("gold_multiplicator");
 			iceBloc.text = LanguageManager.Instance.getString("ice_cubes");
 
-			btShowHighscore.updateDisplay((int)pNewLeague);
+			btShowHighscore.updateDisplay(league);
 
 			switch (pNewLeague) {
 				case Constants.LEAGUE_ID.IRON:
@@ -118,7 +118,7 @@ public class PopupTournamentChooseLeague : MonoBehaviour {
 					break;
 			}
 
-			boardSpriteRenderer.sprite = boardSprites[(int)pNewLeague];
+			boardSpriteRenderer.sprite = boardSprites[league];
 		}
 	}
 	

@@ -111,11 +111,11 @@ public class Recap : MonoBehaviour
          // when its quest is done.
          if (!game.gameIsOver() && Blacksmith.Instance.getLevel() >= TutorialManager.LEVEL_FOR_UNLOCK_SHOP)
          {
-             if (game.session.getBossId() == 22)
+             if (game.session.getBossId() == (int)Constants.NPC_ID.GOD)
              {
-                 game.displayPopupRewardChest(Constants.CHEST_TYPE.ADVENTURER, LanguageManager.Instance.getString("netherion_win"), 22);
+                 game.displayPopupRewardChest(Constants.CHEST_TYPE.ADVENTURER, LanguageManager.Instance.getString("netherion_win"), (short)Constants.NPC_ID.GOD);
              }
-             else if (pNpcHappierIndex == 23)
+             else if (pNpcHappierIndex == (int)Constants.NPC_ID.ADVENTURER)
              {
                  if (game.session.AdventurerQuestDone)
                  {
@@ -124,7 +124,7 @@ public class Recap : MonoBehaviour
              }
              else if (game.session.getBossId() != -1 && pOneHappy)
              {
-                 if (game.session.getBossId() == 22)
+                 if (game.session.getBossId() == (int)Constants.NPC_ID.GOD)
                  {
                      game.displayPopupRewardChest(Constants.CHEST_TYPE.ADVENTURER, LanguageManager.Instance.getString("happy_customer"), game.session.getBossId());
                  }
@@ -148,9 +148,9 @@ public class Recap : MonoBehaviour
 
 
          // Losing to boss 22 still gives a normal chest, even when the game is over.
-         if (game.gameIsOver() && game.session.getBossId() == 22)
+         if (game.gameIsOver() && game.session.getBossId() == (int)Constants.NPC_ID.GOD)
          {
-             game.displayPopupRewardChest(Constants.CHEST_TYPE.COMMON, LanguageManager.Instance.getString("netherion_lose"), 22);
+             game.displayPopupRewardChest(Constants.CHEST_TYPE.COMMON, LanguageManager.Instance.getString("netherion_lose"), (short)Constants.NPC_ID.GOD);
          }
 
          displayNextButton();
@@ -199,7 +199,7 @@ public class Recap : MonoBehaviour
                  // their XP is only the flat 10.
                  satisfaction = 10;
              }
-             else if (pNpcId == 23)
+             else if (pNpcId == (int)Constants.NPC_ID.ADVENTURER)
              {
                  satisfaction = 10;
              }

@@ -120,62 +120,62 @@ public class ScreenManager : MonoBehaviour {
 	}
 
 	public void displayFullAdView(){
-		FullAdView adView = (FullAdView)Instantiate(fullAdView);
+		FullAdView adView = Instantiate(fullAdView);
 		// The previous screen is not destroyed here, so hideCurrentScreen can only remove the
 		// newest one.
 		currentScreen = adView.transform;
 	}
 	public void displayBank(){
-		Bank bankView = (Bank)Instantiate(this.bankView);
+		Bank bankView = Instantiate(this.bankView);
 		currentScreen = bankView.transform;
 	}
 	public GameView displayTournament(){
-		GameView tournamentView = (GameView)Instantiate(this.tournamentView);
+		GameView tournamentView = Instantiate(this.tournamentView);
 		currentScreen = tournamentView.transform;
 		return tournamentView;
 	}
 	public void displayOptions(){
-		Transform optionsPrefab= (Transform)Instantiate(this.optionsPrefab);
+		Transform optionsPrefab= Instantiate(this.optionsPrefab);
 		currentScreen = optionsPrefab.transform;
 	}
 	public void displayVictory(){
-		Transform victoryPrefab= (Transform)Instantiate(this.victoryPrefab);
+		Transform victoryPrefab= Instantiate(this.victoryPrefab);
 		currentScreen = victoryPrefab.transform;
 	}
 	public void displayGameOver(){
-		Transform gameoverPrefab= (Transform)Instantiate(this.gameoverPrefab);
+		Transform gameoverPrefab= Instantiate(this.gameoverPrefab);
 		currentScreen = gameoverPrefab.transform;
 	}
 	public void displayGameOverTournament(){
-		Transform gameoverTournamentPrefab = (Transform)Instantiate(this.gameoverTournamentPrefab);
+		Transform gameoverTournamentPrefab = Instantiate(this.gameoverTournamentPrefab);
 		currentScreen = gameoverTournamentPrefab.transform;
 	}
 	public void displayRecap(Session pSession){
-		if(pSession.getListOfFinishNpc().ContainsKey(23)){ //Dernier adventurer finit !
+		if(pSession.getListOfFinishNpc().ContainsKey((short)Constants.NPC_ID.ADVENTURER)){ //Dernier adventurer finit !
 			displayRecapAdventurer(pSession);
 		}else{
 			displayRegularRecap(pSession);
 		}
 	}
 	public void displayRegularRecap(Session pSession){
-		Recap recapView = (Recap)Instantiate(recapPrefab);
+		Recap recapView = Instantiate(recapPrefab);
 		recapView.init(pSession);
 		currentScreen = recapView.transform;
 		// The recap plays menu music, while the adventurer recap plays boss music.
 		Camera.main.GetComponent<Game>().musicManager.playMenuMusic();
 	}
 	public void displayRecapAdventurer(Session pSession){
-		RecapAdventurer recapView = (RecapAdventurer)Instantiate(recapAdventurerPrefab);
+		RecapAdventurer recapView = Instantiate(recapAdventurerPrefab);
 		recapView.init(pSession);
 		currentScreen = recapView.transform;
 		Camera.main.GetComponent<Game>().musicManager.playBossMusic();
 	}
 	public void displayStats(){
-		Stats statsView = (Stats)Instantiate(statsPrefab);
+		Stats statsView = Instantiate(statsPrefab);
 		currentScreen = statsView.transform;
 	}
 	public void displayAcademy(){
-		Academy academyPrefab = (Academy)Instantiate(this.academyPrefab);
+		Academy academyPrefab = Instantiate(this.academyPrefab);
 		currentScreen = academyPrefab.transform;
 		// init runs right after instantiation, before the screen's Start.
 		academyPrefab.init();

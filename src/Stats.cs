@@ -29,10 +29,9 @@ public class Stats : MonoBehaviour {
 		betWon.text = Blacksmith.Instance.getNbBetWon().ToString();
 		collectSell.text = Blacksmith.Instance.getCollectSell().ToString();
 		netheriumBonus.text = "+"+Blacksmith.Instance.getPriceNetheriumLevelModificator().ToString()+"%";
-		int length = menu.Length;
 		// Tab 0 opens first, matching currentMenu's default of 0.
 		menu[0].gameObject.SetActive(true);
-		for(int i = 1; i < length; i++){
+		for(int i = 1; i < menu.Length; i++){
 			menu[i].gameObject.SetActive(false);
 		}
 		buttonTab[0].GetComponent<SpriteRenderer>().sprite = buttonTab[0].activeSprite;

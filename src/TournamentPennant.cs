@@ -23,7 +23,7 @@ public class TournamentPennant : MonoBehaviour {
 		mustDisplayIcon(ironIcon.gameObject, Constants.LEAGUE_ID.IRON);
 		mustDisplayIcon(goldIcon.gameObject, Constants.LEAGUE_ID.GOLD);
 		mustDisplayIcon(netheriumIcon.gameObject, Constants.LEAGUE_ID.NETHERIUM);
-		getRank();
+		changeSprites();
 	}
 	
 	private void mustDisplayIcon(GameObject pIcon, Constants.LEAGUE_ID pLeague) {
@@ -44,8 +44,7 @@ public class TournamentPennant : MonoBehaviour {
 	/// Returns the first threshold the score reaches. For iron, 3500 gives 2 and 1500 gives 4.
 	/// </summary>
 	public static int getRank(int pScore, ref int[] pScoreLeague) {
-		int length = pScoreLeague.Length;
-		for (int i = 0; i < length; i++) {
+		for (int i = 0; i < pScoreLeague.Length; i++) {
 			if (pScore >= pScoreLeague[i]) {
 				return i;
 			}
@@ -62,7 +61,7 @@ public class TournamentPennant : MonoBehaviour {
 		}
 	}
 	
-	private void getRank() {
+	private void changeSprites() {
 		changeSprite(Blacksmith.Instance.getHighscoreTournament(Constants.LEAGUE_ID.IRON), ref ironScoreRank, ref ironIcon, ref Game.Instance.hudSO.pennantIronSprites);
 		changeSprite(Blacksmith.Instance.getHighscoreTournament(Constants.LEAGUE_ID.GOLD), ref goldScoreRank, ref goldIcon, ref Game.Instance.hudSO.pennantGoldSprites);
 		changeSprite(Blacksmith.Instance.getHighscoreTournament(Constants.LEAGUE_ID.NETHERIUM), ref netheriumScoreRank, ref netheriumIcon, ref Game.Instance.hudSO.pennantNetheriumSprites);

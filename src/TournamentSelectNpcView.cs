@@ -23,23 +23,23 @@ public class TournamentSelectNpcView : MonoBehaviour
 		btValidateNpc.setActive(false);
 		float x;
 		float y;
-		buttonSelectNpcTournament tmp;
+		buttonSelectNpcTournament newButton;
 		// Clones the first button 19 times into a 5-column grid with 1.25 spacing. i = 7 gives
 		// column 2, row 1.
 		for (int i = 1; i < 20; i++) {
-			tmp = (buttonSelectNpcTournament) Instantiate(firstButtonSelectNpcTournament);
-			tmp.transform.parent = firstButtonSelectNpcTournament.transform.parent;
+			newButton = Instantiate(firstButtonSelectNpcTournament);
+			newButton.transform.parent = firstButtonSelectNpcTournament.transform.parent;
 			
 			x = firstButtonSelectNpcTournament.transform.position.x + 1.25f * Mathf.Floor(i%5);
 			y = firstButtonSelectNpcTournament.transform.position.y - 1.25f * Mathf.Floor(i/5);
 			
-			tmp.transform.setXYPositions(x, y);
+			newButton.transform.setXYPositions(x, y);
 			// Npc ids are consecutive from the first button's id, so heroPictures must follow the
 			// same order.
-			tmp.npcId = firstButtonSelectNpcTournament.npcId + i;
-			tmp.GetComponent<SpriteRenderer>().sprite = heroPictures[i];
+			newButton.npcId = firstButtonSelectNpcTournament.npcId + i;
+			newButton.GetComponent<SpriteRenderer>().sprite = heroPictures[i];
 			// Each button slides in 0.05s after the previous one.
-			iTween.MoveFrom(tmp.gameObject, iTween.Hash("x", 10, "time", 0.3f, "delay", 0.5f + 0.05f * i));
+			iTween.MoveFrom(newButton.gameObject, iTween.Hash("x", 10, "time", 0.3f, "delay", 0.5f + 0.05f * i));
 		}
 		
 		iTween.MoveFrom(firstButtonSelectNpcTournament.gameObject, iTween.Hash("x", 10, "time", 0.3f, "delay", 0.5f));
