@@ -18,7 +18,7 @@ public class buttonBuySkill : MonoBehaviour {
       // is owned adds 2.
       Blacksmith.Instance.addSkillLevel(id, (short)(this.mPopup.getCurrentSkillShowned() - Blacksmith.Instance.getSkillLevel(id)));
       Blacksmith.Instance.setSkillGemNumber((short)(Blacksmith.Instance.getSkillGemNumber() - price));
-      mPopup.skillView.setLevel(Blacksmith.Instance.getSkillLevel((short)mPopup.skillView.getId()));
+      mPopup.skillView.setLevel(Blacksmith.Instance.getSkillLevel(id));
 
       // The skill ids below trigger refreshes of dependent systems; 7 refreshes only when an
       // inventory exists.

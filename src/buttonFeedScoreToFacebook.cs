@@ -17,13 +17,13 @@ public class buttonFeedScoreToFacebook : MonoBehaviour {
     int score = game.getScore();
     int tournamentNumber = game.session.getId();
     
-    string text = LanguageManager.Instance.getString("feed_score");
+    string message = LanguageManager.Instance.getString("feed_score");
     
     // In the "feed_score" text, "@" is replaced by the tournament id and "£" by the score.
-    text = text.Replace("@", tournamentNumber+"");
-    text = text.Replace("£", score+"");
+    message = message.Replace("@", tournamentNumber+"");
+    message = message.Replace("£", score+"");
     
-    game.feedToFacebook(text);
+    game.feedToFacebook(message);
   }
   
   private void loginCallBack(ILoginResult result) {

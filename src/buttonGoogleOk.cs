@@ -4,7 +4,6 @@ using System;
 public class buttonGoogleOk : MonoBehaviour {
 
 	public Popup parentPopup;
-	static Action<bool> sk;
 	private void OnMouseUpAsButton() {
 		
 		Social.localUser.Authenticate ((bool success) => {

@@ -19,7 +19,7 @@ public class buttonKorekBuyChest : MonoBehaviour {
 		// The offer popup is closed first, whether or not the purchase succeeds.
 		myPopup.close();
 		if (Blacksmith.Instance.getSkillGemNumber() >= nbGem) {
-			game.displayPopupRewardChest(typeChest, LanguageManager.Instance.getString("chest_bought"), (short)(-1), true);
+			game.displayPopupRewardChest(typeChest, LanguageManager.Instance.getString("chest_bought"), -1, true);
 			game.addSkillGem(-nbGem);
 			Blacksmith.Instance.HasBoughtKorekChest = true;
 		} else {

@@ -3,7 +3,6 @@ using UnityEngine.SocialPlatforms;
 using UnityEngine.SceneManagement;
 
 public class buttonShowAchievements : MonoBehaviour {
-  private static System.Action<bool> sm;
 
   void OnMouseUpAsButton() {
     if (!Social.localUser.authenticated) {
