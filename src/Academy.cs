@@ -33,7 +33,7 @@ public class Academy : MonoBehaviour
 		unlocked = new bool[NB_SKILLS];
 		for (short i = 0; i < NB_SKILLS; i++)
 		{
-			SkillView skillView = (SkillView)Instantiate(skillViewPrefab);
+			SkillView skillView = Instantiate(skillViewPrefab);
 			// Direct children: buttonBuySkill finds the academy as the parent of the skill view.
 			skillView.transform.parent = transform;
 			skillView.transform.localPosition = new Vector3(-1.3f + (i % NB_COLUMNS) * 2.6f, 3f - (i / NB_COLUMNS) * 1.8f, 0f);

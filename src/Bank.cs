@@ -23,7 +23,7 @@ public class Bank : MonoBehaviour {
 			if (Purchaser.PRODUCTS_ID[i] == Purchaser.NO_ADDS_PRODUCT_ID) {
 				continue;
 			}
-			ButtonBuyInApp button = Instantiate(buttonBuyInAppPrefab) as ButtonBuyInApp;
+			ButtonBuyInApp button = Instantiate(buttonBuyInAppPrefab);
 			button.name = Purchaser.PRODUCTS_ID[i];
 			button.transform.parent = transform;
 			button.transform.position = new Vector3(firstButtonPosition.position.x, firstButtonPosition.position.y - place * BUTTON_SPACING, firstButtonPosition.position.z);

@@ -104,7 +104,7 @@ public class BubbleManager : MonoBehaviour
 
 	private TextMesh createBubble(Transform pNpc)
 	{
-		TextMesh bubble = (TextMesh)Instantiate(bubblePrefab);
+		TextMesh bubble = Instantiate(bubblePrefab);
 		if (pNpc != null)
 		{
 			bubble.transform.parent = pNpc;

@@ -30,7 +30,7 @@ public static class GameObjectPoolManager
 
 		if (copy == null)
 		{
-			copy = (GameObject)Object.Instantiate(pPrefab);
+			copy = Object.Instantiate(pPrefab);
 			prefabOfCopy[copy] = pPrefab;
 		}
 		else

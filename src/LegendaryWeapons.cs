@@ -63,7 +63,7 @@ public class LegendaryWeapons : StatView {
 		int first = pageIndex * PAGE_SIZE;
 		for (int i = first; i < first + PAGE_SIZE && i < entriesId.Count; i++) {
 			int place = i - first;
-			buttonLegentaryUnknown button = Instantiate(buttonLegendaryPrefab) as buttonLegentaryUnknown;
+			buttonLegentaryUnknown button = Instantiate(buttonLegendaryPrefab);
 			button.name = "legendaryWeapon" + entriesId[i];
 			button.transform.parent = transform;
 			// Example: the fifth button of a page is on the second row, second column.

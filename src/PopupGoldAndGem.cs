@@ -34,7 +34,7 @@ public class PopupGoldAndGem : Popup {
 
 		short[] products = pIsGold ? GOLD_PRODUCTS : GEM_PRODUCTS;
 		for (int i = 0; i < products.Length; i++) {
-			ButtonBuyInApp button = Instantiate(buttonBuyInAppPrefab) as ButtonBuyInApp;
+			ButtonBuyInApp button = Instantiate(buttonBuyInAppPrefab);
 			button.name = Purchaser.PRODUCTS_ID[products[i]];
 			button.transform.parent = transform;
 			button.transform.position = new Vector3(firstButtonPosition.position.x, firstButtonPosition.position.y - i * BUTTON_SPACING, firstButtonPosition.position.z);

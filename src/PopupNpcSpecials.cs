@@ -50,7 +50,7 @@ public class PopupNpcSpecials : Popup {
 				game.displayPopupRewardStoneComp(THIEF_GEMS, rewardTitle);
 				break;
 			default:
-				game.displayPopupRewardChest(Constants.CHEST_TYPE.BOSS, rewardTitle, (short)(-1), true);
+				game.displayPopupRewardChest(Constants.CHEST_TYPE.BOSS, rewardTitle, -1, true);
 				break;
 		}
 		// The deal is over: no thief until the next roll.

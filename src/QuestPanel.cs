@@ -29,7 +29,7 @@ public class QuestPanel : MonoBehaviour
 		quests = new Quest[NB_QUESTS];
 		for (short i = 0; i < NB_QUESTS; i++)
 		{
-			Quest quest = (Quest)Instantiate(questPrefab);
+			Quest quest = Instantiate(questPrefab);
 			quest.transform.parent = transform;
 			quest.transform.localPosition = new Vector3(0f, 2f - i * 1.8f, 0f);
 			quest.btReclame.quest = quest;

@@ -44,7 +44,7 @@ public static class TutorialManager
 	/// </summary>
 	private static bool isFreeState(short pState)
 	{
-		return pState == 11 || pState >= 14;
+		return pState == Constants.TUTO_STATE.HERO_2 || pState >= Constants.TUTO_STATE.ADVENTURER_1;
 	}
 
 	/// <summary>

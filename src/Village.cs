@@ -158,7 +158,7 @@ public class Village : MonoBehaviour
 		int nbNpc = Mathf.Min(pNpcIds.Count, NB_NPC_MAX);
 		for (int i = 0; i < nbNpc; i++)
 		{
-			Npc npc = (Npc)Instantiate(game.session.npcPrefabs[pNpcIds[i]]);
+			Npc npc = Instantiate(game.session.npcPrefabs[pNpcIds[i]]);
 			npc.setId(pNpcIds[i]);
 			Destroy(npc.GetComponent<Collider2D>());
 			npc.transform.parent = transform;

@@ -131,11 +131,11 @@ public static class Scenes
 			// A customer stands taller than a slot: a weapon dropped on him is held 0.7 above the pointer.
 			npc.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 2.4f);
 			npc.AddComponent<Animator>();
-			if (id == 20)
+			if (id == (int)Constants.NPC_ID.BOSS_DRAGON)
 			{
 				npc.AddComponent<BossDragon>();
 			}
-			if (id == 23)
+			if (id == (int)Constants.NPC_ID.ADVENTURER)
 			{
 				npc.AddComponent<Adventurer>();
 			}
@@ -144,8 +144,8 @@ public static class Scenes
 			// The dragon (20) is the day's boss for the session (Constants.isABoss), but his prefab
 			// waits like a hero: Npc.decrementTurn breathes fire only on a running countdown, every
 			// 20 turns, and a flagged boss has none.
-			hero.isBoss = hero.isHero && Constants.isABoss(id) && id != 20;
-			hero.isAdventurer = id == 23;
+			hero.isBoss = hero.isHero && Constants.isABoss(id) && id != (int)Constants.NPC_ID.BOSS_DRAGON;
+			hero.isAdventurer = id == (int)Constants.NPC_ID.ADVENTURER;
 			session.npcPrefabs[id] = hero;
 		}
 	}
@@ -500,7 +500,7 @@ public static class Scenes
 		TournamentSelectNpcView select = part<TournamentSelectNpcView>(t, "selectNpcView");
 		tournament.selectNpcView = select.gameObject;
 		buttonSelectNpcTournament first = button<buttonSelectNpcTournament>(select.transform, "heroButton", -2.5f, 5f);
-		first.npcId = (Constants.NPC_ID)2;
+		first.npcId = Constants.NPC_ID.HERO_2;
 		first.satisfactionGauge = part<SpriteRenderer>(first.transform, "satisfactionGauge", 0f, -0.5f).transform;
 		select.firstButtonSelectNpcTournament = first;
 		select.btValidateNpc = button<Button>(select.transform, "btValidateNpc", 0f, -5f);
